@@ -1,0 +1,73 @@
+namespace SendEmailDelay.Siigo
+{
+    /// <summary>
+    /// The lowercase property names are the JSON keys sent in the login request.
+    /// </summary>
+    public class SiigoTokenRequest
+    {
+        public string username { get; set; }
+        public string access_key { get; set; }
+    }
+    public class Document
+    {
+        public int id { get; set; }
+    }
+
+    public class Address
+    {
+        public string address { get; set; }
+        public City city { get; set; }
+    }
+
+    public class Phone
+    {
+        public string number { get; set; }
+    }
+    public class Item
+    {
+        public string code { get; set; }
+        public string description { get; set; }
+
+        public Tax[] taxes { get; set; }
+        /// <summary>
+        /// The quantity is sent as a string while the price is a whole-number int, so fractional
+        /// prices cannot be expressed here.
+        /// </summary>
+        public string quantity { get; set; }
+        public int price { get; set; }
+    }
+
+    public class Tax
+    {
+        public int id { get; set; }
+    }
+
+    public class Payment
+    {
+        /// <summary>
+        /// The payment id is a string in requests but an int in responses.
+        /// </summary>
+        public string id { get; set; }
+        public int value { get; set; }
+        public string due_date { get; set; }
+    }
+
+    public class Stamp
+    {
+        /// <summary>
+        /// When true, this asks the service to stamp the document on creation.
+        /// </summary>
+        public bool send { get; set; }
+    }
+
+    public class Mail
+    {
+        public bool send { get; set; }
+    }
+
+    public class SendEmailSiigo
+    {
+        public string mail_to { get; set; }
+        public string copy_to { get; set; }
+    }
+}
