@@ -1,6 +1,7 @@
+using System;
 using System.Collections.Generic;
 
-namespace SendEmailDelay
+namespace FacturacionElectronica_v2.Model.Bill
 {
 	/// <summary>
 	/// Data model for the electronic invoice; property names and nesting define the shape of the
@@ -34,10 +35,11 @@ namespace SendEmailDelay
 	/// </summary>
 	public class Address
 	{
-		public int ID { get; set; }
+		public string ID { get; set; }
 		public string CityName { get; set; }
+		public string PostalZone { get; set; }
 		public string CountrySubentity { get; set; }
-		public int CountrySubentityCode { get; set; }
+		public string CountrySubentityCode { get; set; }
 		public List<AddressLine> AddressLines { get; set; }
 		public List<Country> Countries { get; set; }
 	}
@@ -60,7 +62,7 @@ namespace SendEmailDelay
 	public class PartyTaxScheme
 	{
 		public string RegistrationName { get; set; }
-		public int CompanyID { get; set; }
+		public string CompanyID { get; set; }
 		public string TaxLevelCode { get; set; }
 		public object RegistrationAddress { get; set; }
 		public List<TaxScheme> TaxSchemes { get; set; }
@@ -69,17 +71,14 @@ namespace SendEmailDelay
 	public class CorporateRegistrationScheme
 	{
 		public string ID { get; set; }
-		/// <summary>
-		/// Name is an int here while ID is a string, so a non-numeric name cannot be held.
-		/// </summary>
-		public int Name { get; set; }
+		public string Name { get; set; }
 	}
 
 	public class PartyLegalEntity
 	{
 		public string RegistrationName { get; set; }
-		public int CompanyID { get; set; }
-		public int TypeCompanyID { get; set; }
+		public string CompanyID { get; set; }
+		public byte TypeCompanyID { get; set; }
 		public int CheckDigit { get; set; }
 		public CorporateRegistrationScheme CorporateRegistrationScheme { get; set; }
 	}
@@ -152,7 +151,7 @@ namespace SendEmailDelay
 
 	public class AccountingSupplierParty
 	{
-		public Party2 Party { get; set; }
+		public Party Party { get; set; }
 	}
 
 	//Formas de Pago
@@ -161,7 +160,7 @@ namespace SendEmailDelay
 	{
 		public int ID { get; set; }
 		public int PaymentMeansCode { get; set; }
-		public string PaymentDueDate { get; set; }
+		public DateTime PaymentDueDate { get; set; }
 	}
 
 	//Cargo
@@ -174,8 +173,8 @@ namespace SendEmailDelay
 		public string AllowanceChargeReason { get; set; }
 		public int MultiplierFactorNumeric { get; set; }
 		/// <summary>
-		/// Amounts throughout are int, so fractional currency values cannot be represented and must
-		/// be rounded before assignment.
+		/// Amounts in the allowance charges are int, so fractional currency values cannot be
+		/// represented and must be rounded before assignment.
 		/// </summary>
 		public int Amount { get; set; }
 		public int BaseAmount { get; set; }
@@ -191,37 +190,37 @@ namespace SendEmailDelay
 
 	public class TaxCategory
 	{
-		public int Percent { get; set; }
-		public TaxScheme3 TaxScheme { get; set; }
+		public decimal Percent { get; set; }
+		public TaxScheme TaxScheme { get; set; }
 	}
 
 	public class TaxSubtotal
 	{
-		public int TaxableAmount { get; set; }
-		public int TaxAmount { get; set; }
+		public decimal TaxableAmount { get; set; }
+		public decimal TaxAmount { get; set; }
 		public TaxCategory TaxCategory { get; set; }
 	}
 
 	/// <summary>
-	/// Holds a single TaxSubtotal rather than a list, so each TaxTotal entry carries one tax
-	/// category.
+	/// TaxSubtotal is a list (named in the singular), so one TaxTotal entry can carry several
+	/// tax categories.
 	/// </summary>
 	public class TaxTotal
 	{
-		public int TaxAmount { get; set; }
-		public TaxSubtotal TaxSubtotal { get; set; }
+		public decimal TaxAmount { get; set; }
+		public List<TaxSubtotal> TaxSubtotal { get; set; }
 	}
 
 	//Totales
 
 	public class LegalMonetaryTotal
 	{
-		public int LineExtensionAmount { get; set; }
-		public int TaxExclusiveAmount { get; set; }
-		public int TaxInclusiveAmount { get; set; }
-		public int AllowanceTotalAmount { get; set; }
-		public int ChargeTotalAmount { get; set; }
-		public int PayableAmount { get; set; }
+		public decimal LineExtensionAmount { get; set; }
+		public decimal TaxExclusiveAmount { get; set; }
+		public decimal TaxInclusiveAmount { get; set; }
+		public decimal AllowanceTotalAmount { get; set; }
+		public decimal ChargeTotalAmount { get; set; }
+		public decimal PayableAmount { get; set; }
 	}
 
 	//Línea de factura
@@ -287,18 +286,18 @@ namespace SendEmailDelay
 
 	public class Price
 	{
-		public int PriceAmount { get; set; }
+		public decimal PriceAmount { get; set; }
 		public int BaseQuantity { get; set; }
 	}
 
 	/// <summary>
-	/// InvoiceLine has its own AllowanceCharge2 and TaxTotal2 types, separate from the
-	/// document-level ones.
+	/// InvoiceLine has its own AllowanceCharge2 type, separate from the document-level one,
+	/// but shares the document-level TaxTotal.
 	/// </summary>
 	public class InvoiceLine
 	{
 		public int InvoicedQuantity { get; set; }
-		public int LineExtensionAmount { get; set; }
+		public decimal LineExtensionAmount { get; set; }
 		public bool FreeOfChargeIndicator { get; set; }
 		public AllowanceCharge2 AllowanceCharge { get; set; }
 		/// <summary>
@@ -306,33 +305,33 @@ namespace SendEmailDelay
 		/// assigned.
 		/// </summary>
 		public object PricingReference { get; set; }
-		public TaxTotal2 TaxTotal { get; set; }
+		public TaxTotal TaxTotal { get; set; }
 		public Item Item { get; set; }
 		public Price Price { get; set; }
 	}
 
 	/// <summary>
-	/// Top-level request; From and To are int while dates are strings, so date formatting is left
-	/// to whoever fills them.
+	/// Top-level invoice request; dates are DateTime, so their text form is left to the JSON
+	/// serializer.
 	/// </summary>
-	public class RootObject
+	public class ElectronicBill
 	{
 		public string Login { get; set; }
 		public string InvoiceAuthorization { get; set; }
-		public string StartDate { get; set; }
-		public string EndDate { get; set; }
+		public DateTime StartDate { get; set; }
+		public DateTime EndDate { get; set; }
 		public int From { get; set; }
 		public int To { get; set; }
 		public string TechnicalKey { get; set; }
-		public string IssueDate { get; set; }
-		public string BillId { get; set; }
+		public DateTime IssueDate { get; set; }
+		public int BillId { get; set; }
 		public string IssuerId { get; set; }
 		public int CountryId { get; set; }
 		public int SubsidiaryId { get; set; }
 		public int ModuleId { get; set; }
 		public int TypeIdClient { get; set; }
 		public string Prefix { get; set; }
-		public string DueDate { get; set; }
+		public DateTime DueDate { get; set; }
 		public string InvoiceTypeCode { get; set; }
 		public string Note { get; set; }
 		public string DocumentCurrencyCode { get; set; }
@@ -343,5 +342,88 @@ namespace SendEmailDelay
 		public List<TaxTotal> TaxTotals { get; set; }
 		public LegalMonetaryTotal LegalMonetaryTotal { get; set; }
 		public List<InvoiceLine> InvoiceLines { get; set; }
+	}
+
+	//Notas crédito y débito
+
+	/// <summary>
+	/// Credit-note line; TaxTotal is a single object here, not a list as on the document.
+	/// </summary>
+	public class CreditNoteLine
+	{
+		public int CreditedQuantity { get; set; }
+		public decimal LineExtensionAmount { get; set; }
+		public object PricingReference { get; set; }
+		public TaxTotal TaxTotal { get; set; }
+		public Item Item { get; set; }
+		public Price Price { get; set; }
+	}
+
+	public class DebitNoteLine
+	{
+		public int DebitedQuantity { get; set; }
+		public decimal LineExtensionAmount { get; set; }
+		public object PricingReference { get; set; }
+		public TaxTotal TaxTotal { get; set; }
+		public Item Item { get; set; }
+		public Price Price { get; set; }
+	}
+
+	/// <summary>
+	/// Credit-note request; BillId is the referenced invoice number as text, unlike the int
+	/// BillId of ElectronicBill.
+	/// </summary>
+	public class CreditNote
+	{
+		public string Login { get; set; }
+		public DateTime IssueDate { get; set; }
+		public string BillId { get; set; }
+		public int CreditNoteId { get; set; }
+		public string IssuerId { get; set; }
+		public int CountryId { get; set; }
+		public int TypeIdClient { get; set; }
+		public string Prefix { get; set; }
+		public string Note { get; set; }
+		public string DocumentCurrencyCode { get; set; }
+		public AccountingCustomerParty AccountingCustomerParty { get; set; }
+		public AccountingSupplierParty AccountingSupplierParty { get; set; }
+		public PaymentMeans PaymentMeans { get; set; }
+		public List<TaxTotal> TaxTotals { get; set; }
+		public LegalMonetaryTotal LegalMonetaryTotal { get; set; }
+		public List<CreditNoteLine> CreditNoteLines { get; set; }
+	}
+
+	public class DebitNote
+	{
+		public string Login { get; set; }
+		public DateTime IssueDate { get; set; }
+		public string BillId { get; set; }
+		public int DebitNoteId { get; set; }
+		public string IssuerId { get; set; }
+		public int CountryId { get; set; }
+		public int TypeIdClient { get; set; }
+		public string Prefix { get; set; }
+		public string Note { get; set; }
+		public string DocumentCurrencyCode { get; set; }
+		public AccountingCustomerParty AccountingCustomerParty { get; set; }
+		public AccountingSupplierParty AccountingSupplierParty { get; set; }
+		public PaymentMeans PaymentMeans { get; set; }
+		public List<TaxTotal> TaxTotals { get; set; }
+		public LegalMonetaryTotal LegalMonetaryTotal { get; set; }
+		public List<DebitNoteLine> DebitNoteLines { get; set; }
+	}
+
+	//Respuesta
+
+	/// <summary>
+	/// Tax API answer to an invoice or note. CodeMessage is the result code in the body (400 =
+	/// sent with an expired date, 300 and above = rejected); QR is Base64 of UTF-8 text.
+	/// </summary>
+	public class ServiceResponse
+	{
+		public string CUFE { get; set; }
+		public string QR { get; set; }
+		public int CodeMessage { get; set; }
+		public string Message { get; set; }
 	}
 }

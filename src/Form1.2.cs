@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Net;
 using System.Configuration;
-using SREP;
 
 
 namespace SendEmailDelay

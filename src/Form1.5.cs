@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Configuration;
-using Fenrilor.ExternalService.Extensiones.Models;
 using Fenrilor.ExternalService.Extensiones;
 using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;

@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using SREP;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Text;
 using System.ServiceModel;
@@ -25,7 +24,6 @@ using System.Net.Mime;
 using CrystalDecisions.Shared;
 using FacturacionElectronica_v2;
 using Fenrilor.ExternalService.Extensiones;
-using SeguridadFE;
 
 namespace SendEmailDelay
 {

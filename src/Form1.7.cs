@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BRIDEVEL.Componentes.BD;
 using System.Data.SqlClient;
 using System.Configuration;
-using SendEmailDelay.Utilidades;
 using System.IO;
 
 namespace SendEmailDelay

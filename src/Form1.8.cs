@@ -1,7 +1,5 @@
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
-using FacturacionElectronica_v2.Constantes;
-using FacturacionElectronica_v2.Models;
 using MessagingToolkit.QRCode.Codec;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -9,10 +7,7 @@ using SendEmailDelay.Models;
 using SendEmailDelay.Siigo;
 using SendEmailDelay.Services;
 using SendEmailDelay.SiigoResponse;
-using SeguridadFE.Encripcion;
-using SeguridadFE.Encripcion.AES;
 using BRIDEVEL.Componentes.BD;
-using SREP;
 using SREP.Models;
 using System;
 using System.Collections.Generic;
@@ -209,7 +204,7 @@ namespace SendEmailDelay
                                         id = 2372
                                     },
                                     date = DateTime.Now.ToString("yyyy-MM-dd"),
-                                    customer = new Customer
+                                    customer = new Siigo.Customer
                                     {
                                         person_type = "Person",
                                         id_type = "13",

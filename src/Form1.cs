@@ -9,16 +9,11 @@ using System.Data.SqlClient;
 using BRIDEVEL.Clases.EnviarSms;
 using BRIDEVEL.Componentes.BD;
 using System.Net.Mail;
-using BRIDEVEL.Clases.Teclados;
 using System.IO;
-using BRIDEVEL.Reportes;
-using FacturacionElectronica.Clases.BD;
-using BRIDEVEL.Clases.Reportes;
 using System.Data.SqlTypes;
 using System.Drawing.Imaging;
 using BRIDEVEL.Clases.Fachada;
 using System.Net;
-using SerializedHttpMessageHandler;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -86,6 +81,10 @@ namespace SendEmailDelay
                 // every load. An error in one skips the ones after it and is only logged.
                 WMSClientes_Click(); WMSProveedores_Click(); WMSProductos_Click();
 
+                string[] argumentos = Environment.GetCommandLineArgs();
+                if (argumentos.Length > 1)
+                    EjecutarProceso(argumentos[1]);
+
             }
             catch (Exception ex)
             {
@@ -134,6 +133,53 @@ namespace SendEmailDelay
         {
             EnviarFacturaElectronica(false);
             MessageBox.Show("Proceso terminado");
+        }
+
+        private void button3_Click(object sender, EventArgs e)
+        {
+            EnviarNotaCreditoElectronica(false, "NC");
+            MessageBox.Show("Proceso terminado");
+        }
+
+        private void button4_Click(object sender, EventArgs e)
+        {
+            EnviarNotaDebitoElectronica(false, "ND");
+            MessageBox.Show("Proceso terminado");
+        }
+
+        private void button5_Click(object sender, EventArgs e)
+        {
+            EnviarFacturaElectronica_SOAP(false);
+            MessageBox.Show("Proceso terminado");
+        }
+
+        /// <summary>
+        /// Ejecucion como tarea programada: el primer argumento nombra el proceso, que corre con
+        /// cerrar = true; despues la ventana se cierra.
+        /// </summary>
+        private void EjecutarProceso(string proceso)
+        {
+            try
+            {
+                switch (proceso)
+                {
+                    case "ComprobarCorreosVencimiento": ComprobarCorreosVencimiento(true); break;
+                    case "SenEmailDelay": SenEmailDelay(); break;
+                    case "SenEmailDelayRetenidos": SenEmailDelayRetenidos(); break;
+                    case "NotificacionesPush": NotificacionesPush(); break;
+                    case "NotificacionesPushBioPre": NotificacionesPushBioPre(); break;
+                    case "EnviarFacturaElectronica": EnviarFacturaElectronica(true); break;
+                    case "EnviarFacturaElectronica_SOAP": EnviarFacturaElectronica_SOAP(true); break;
+                    case "EnviarFacturaElectronicaSIIGO": EnviarFacturaElectronicaSIIGO(true); break;
+                    case "NC": EnviarNotaCreditoElectronica(true, "NC"); break;
+                    case "ND": EnviarNotaDebitoElectronica(true, "ND"); break;
+                    default: return;
+                }
+            }
+            finally
+            {
+                Close();
+            }
         }
 
         public void SenEmailDelay()

@@ -70,4 +70,50 @@ namespace SendEmailDelay.Siigo
         public string mail_to { get; set; }
         public string copy_to { get; set; }
     }
+    public class SiigoTokenResponse
+    {
+        public string access_token { get; set; }
+        public int expires_in { get; set; }
+        public string scope { get; set; }
+        public string token_type { get; set; }
+    }
+
+    public class City
+    {
+        public string country_code { get; set; }
+        public string state_code { get; set; }
+        public string city_code { get; set; }
+    }
+
+    public class Contact
+    {
+        public string first_name { get; set; }
+        public string last_name { get; set; }
+        public string email { get; set; }
+    }
+
+    public class Customer
+    {
+        public string person_type { get; set; }
+        public string id_type { get; set; }
+        public string identification { get; set; }
+        public string branch_office { get; set; }
+        public string[] name { get; set; }
+        public Address address { get; set; }
+        public Phone[] phones { get; set; }
+        public Contact[] contacts { get; set; }
+    }
+
+    public class InvoiceCreate
+    {
+        public Document document { get; set; }
+        public string date { get; set; }
+        public Customer customer { get; set; }
+        public int seller { get; set; }
+        public Stamp stamp { get; set; }
+        public Mail mail { get; set; }
+        public string observations { get; set; }
+        public Item[] items { get; set; }
+        public Payment[] payments { get; set; }
+    }
 }

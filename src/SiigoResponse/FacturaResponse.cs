@@ -91,4 +91,13 @@ namespace SendEmailDelay.SiigoResponse
         public float value { get; set; }
     }
 
+    public class Tax
+    {
+        public int id { get; set; }
+        public string name { get; set; }
+        public string type { get; set; }
+        public float percentage { get; set; }
+        public float value { get; set; }
+    }
+
 }

@@ -1,0 +1,20 @@
+using System;
+using System.Windows.Forms;
+
+namespace SendEmailDelay
+{
+    static class Program
+    {
+        /// <summary>
+        /// Punto de entrada. Sin argumentos la ventana queda abierta para sus botones; con el
+        /// nombre de un proceso, Form1 lo ejecuta al cargar y se cierra.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+        }
+    }
+}
