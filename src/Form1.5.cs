@@ -106,6 +106,7 @@ namespace SendEmailDelay
                             partialSucces = false;
                             guiaProcesada = false;
                             pasoReproceso = 0;
+                            fechaLimiteExcedida = false;
 
                             nombreCC = rowTable["CODOFI"].ToString();
                             concorte = rowTable["CONGUI"].ToString();
@@ -265,6 +266,7 @@ namespace SendEmailDelay
                                     {
                                         codigosGenerados.CUFE = reprocesarguia.Tables[0].Rows[0]["CUFE"].ToString();
                                         codigosGenerados.QR = reprocesarguia.Tables[0].Rows[0]["QR"].ToString();
+                                        respuestaService = "200";
                                     }
                                     else
                                     {

@@ -326,10 +326,10 @@ namespace SendEmailDelay
                 SqlConnection cnn = miConexion.GetConnectionPVentas();
                 SqlCommand cmd = new SqlCommand("get_BIOSEGURIDADNOCUMPLIDA", cnn);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlParameter miParametroSql = new SqlParameter("@fechaIni", SqlDbType.VarChar, 15);
+                SqlParameter miParametroSql = new SqlParameter("@fechaIni", SqlDbType.VarChar, 19);
                 miParametroSql.Value = strFecha;
                 cmd.Parameters.Add(miParametroSql);
-                SqlParameter miParametroSql2 = new SqlParameter("@fechaFin", SqlDbType.VarChar, 15);
+                SqlParameter miParametroSql2 = new SqlParameter("@fechaFin", SqlDbType.VarChar, 19);
                 miParametroSql2.Value = strFechaFin;
                 cmd.Parameters.Add(miParametroSql2);
 
@@ -511,9 +511,7 @@ namespace SendEmailDelay
             }
             catch (Exception ex)
             {
-                // The catch also returns true; callers can only detect a failure through the null
-                // bitmap or the message text.
-                return new Tuple<bool, string, Bitmap>(true, "GenerarQR eror: " + ex.Message, null);
+                return new Tuple<bool, string, Bitmap>(false, "GenerarQR eror: " + ex.Message, null);
             }
         }
 

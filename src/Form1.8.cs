@@ -72,9 +72,9 @@ namespace SendEmailDelay
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     //Obtener el token autorizado acceso
-                    string username = "sandbox@siigoapi.com";
-                    string access_key = "<SIIGO_ACCESS_KEY>";
-                    string urlAPIToken = "https://api.siigo.com/auth";
+                    string username = ConfigurationManager.AppSettings["usernameSiigo"];
+                    string access_key = ConfigurationManager.AppSettings["access_keySiigo"];
+                    string urlAPIToken = ConfigurationManager.AppSettings["urlAPITokenSiigo"];
                     SiigoTokenResponse tokenAutorizacion = new SiigoTokenResponse();
                     // The token is requested once per run and shared by every row. If the request
                     // throws, access_token is empty and the Bearer header is still sent with it.
@@ -270,7 +270,7 @@ namespace SendEmailDelay
                                 InvoiceCreate facturaCreate = requestBody;
 
                                 // Set up the API endpoint URL
-                                string url = "https://api.siigo.com/v1/invoices";
+                                string url = ConfigurationManager.AppSettings["urlSiigo"] + "invoices";
 
 
                                 // Set up the HTTP client
@@ -278,7 +278,7 @@ namespace SendEmailDelay
                                 client.BaseAddress = new System.Uri(url);
                                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                                 client.DefaultRequestHeaders.Add("Authorization", $"Bearer {tokenAutorizacion.access_token}");
-                                client.DefaultRequestHeaders.Add("Partner-Id", "<SIIGO_PARTNER_ID>");
+                                client.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
 
                                 string json_Request = JsonConvert.SerializeObject(facturaCreate);

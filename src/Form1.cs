@@ -345,7 +345,7 @@ namespace SendEmailDelay
                     // The SMS follows only a successful SMTP send, and only for a number that is
                     // exactly 10 characters long and not "0".
                     if (row["celular"].ToString() != "0" && row["celular"].ToString().Length == 10)
-                        EnviarSms.SendSms(row["mensajeMSN"].ToString(), row["celular"].ToString());
+                        EnviarSms.SendSms(row["celular"].ToString(), row["mensajeMSN"].ToString());
                 }
                 catch (SmtpException smtp)
                 {

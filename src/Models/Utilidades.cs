@@ -87,7 +87,7 @@ namespace SendEmailDelay.Models
             }
         }
         /// <summary>
-        /// On an exception, Item1 is still true, so callers must check that Item3 is not null.
+        /// On an exception, Item1 is false and Item3 is null.
         /// </summary>
         public static Tuple<bool, string, System.Drawing.Bitmap> GenerarQR(string content)
         {
@@ -99,7 +99,7 @@ namespace SendEmailDelay.Models
             }
             catch (Exception ex)
             {
-                return new Tuple<bool, string, System.Drawing.Bitmap>(true, "GenerarQR eror: " + ex.Message, null);
+                return new Tuple<bool, string, System.Drawing.Bitmap>(false, "GenerarQR eror: " + ex.Message, null);
             }
 
         }

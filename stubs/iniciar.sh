@@ -1,0 +1,41 @@
+#!/usr/bin/env bash
+# Builds the solution and starts what the program needs on this machine: a PostgreSQL cluster
+# with the program's database (db/schema.sql, created anew), the SQL Server stand-in
+# (stubs/sqlserver) in front of it, and the outside-service stand-ins (stubs/Servicios).
+# What the stand-ins receive lands in out/stubs; PDFs in out/pdf.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+raiz=$(pwd)
+pgbin=/usr/lib/postgresql/15/bin
+pgdata=/tmp/sendemaildelay-pg
+pgport=55432
+
+dotnet build SendEmailDelay.slnx -nologo -v q
+
+for pid in out/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; done
+rm -rf out && mkdir -p out/stubs out/pdf
+
+if [ ! -f "$pgdata/PG_VERSION" ]; then
+  mkdir -p "$pgdata" && chown postgres "$pgdata"
+  su postgres -c "$pgbin/initdb -D $pgdata -A trust -U postgres" >/dev/null
+fi
+if ! su postgres -c "$pgbin/pg_ctl -D $pgdata status" >/dev/null 2>&1; then
+  su postgres -c "$pgbin/pg_ctl -D $pgdata -o '-p $pgport -k /tmp -c listen_addresses=' -l $pgdata/log -w start" >/dev/null
+fi
+psql="psql -q -h /tmp -p $pgport -U postgres -v ON_ERROR_STOP=1"
+$psql -d postgres -c "DROP DATABASE IF EXISTS sendemaildelay WITH (FORCE)" -c "CREATE DATABASE sendemaildelay"
+$psql -d sendemaildelay -f db/schema.sql >/dev/null
+
+nohup /usr/bin/python3 stubs/sqlserver/tds_server.py --port 14330 \
+  --dsn "host=/tmp port=$pgport dbname=sendemaildelay user=postgres" > out/tds.log 2>&1 &
+echo $! > out/tds.pid
+nohup mono --debug stubs/Servicios/bin/Debug/net48/Servicios.exe --salida out/stubs > out/servicios.log 2>&1 &
+echo $! > out/servicios.pid
+
+for puerto in 14330 18080 18081 2525; do
+  for i in $(seq 100); do
+    (echo > /dev/tcp/127.0.0.1/$puerto) 2>/dev/null && break
+    sleep 0.2
+  done
+done
+echo "Listo: base de datos en 127.0.0.1:14330, servicios en 18080 (REST), 18081 (SOAP), 2525 (SMTP); salida en $raiz/out"
