@@ -64,7 +64,7 @@ CHARSET = {0xA7: CODEPAGE, 0xAF: CODEPAGE, 0x23: CODEPAGE, 0xE7: 'utf-16-le', 0x
 DECIMALS = {0x37, 0x3F, 0x6A, 0x6C}
 
 Param = collections.namedtuple('Param', 'name output ti value')
-log = None
+log = lambda msg: None                   # replaced in main(); --verbose logs to stderr
 
 
 # ---------------------------------------------------------------- small encoders
@@ -118,8 +118,8 @@ def date_bytes(v):
 
 def tds_type(t, size=0, prec=38, scale=0):
     """(TYPE_INFO bytes, encoder) for sending values as TDS type t; the encoder accepts None."""
-    def nullable(fn, null=b'\0'):
-        return lambda v: null if v is None else fn(v)
+    def nullable(fn):                                      # NULL of the 1-byte-length types is length 0
+        return lambda v: b'\0' if v is None else fn(v)
     if t == 0x26:                                          # INTN: tinyint/smallint/int/bigint
         return bytes([t, size]), nullable(lambda v: bytes([size]) + int(v).to_bytes(size, 'little', signed=size > 1))
     if t == 0x68:                                          # BITN
@@ -539,9 +539,9 @@ class Session(socketserver.BaseRequestHandler):
         outputs = {p.name.lstrip('@').lower() for p in params if p.output}
         try:
             if name.lower().split('.')[-1] == 'sp_executesql':
-                args = {p.name.lstrip('@').lower(): p.value for p in params[2:]}
+                args = {p.name.lstrip('@').lower(): p.value for p in params[2:]} or None
                 log('%s sp_executesql: %s %r' % (self.peer, params[0].value, args))
-                results = [self.run(s, args or None) for s in split_sql(params[0].value, args if args else None)]
+                results = [self.run(s, args) for s in split_sql(params[0].value, args)]
             else:
                 sql, values, void = self.proc_call(name, params)
                 log('%s %s: %s %r' % (self.peer, name, sql, values))
