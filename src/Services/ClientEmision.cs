@@ -54,14 +54,15 @@ namespace SendEmailDelay.Services
                 Autorizacion = "Bearer " + Token
             };
 
-            StringWriter xml = new StringWriter();
-            new XmlSerializer(typeof(Factura)).Serialize(xml, factura);
+            MemoryStream xml = new MemoryStream();
+            new XmlSerializer(typeof(Factura)).Serialize(new StreamWriter(xml, new UTF8Encoding(false)), factura);
 
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Add("X-Who", headerFactura.xwho);
             client.DefaultRequestHeaders.Add("Authorization", headerFactura.Autorizacion);
-            using (var content = new StringContent(xml.ToString(), Encoding.UTF8, "application/xml"))
+            using (var content = new ByteArrayContent(xml.ToArray()))
             {
+                content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/xml");
                 HttpResponseMessage response = await client.PostAsync(ConfigurationManager.AppSettings["urlEmision"], content);
                 return JsonConvert.DeserializeObject<ResponseEmision>(await response.Content.ReadAsStringAsync());
             }

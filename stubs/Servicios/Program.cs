@@ -37,6 +37,8 @@ namespace Servicios
         static void Rutas()
         {
             // Each stand-in adds its routes and starts its own listeners here.
+            Smtp.Iniciar(); Sms.Iniciar(); Push.Iniciar(); Wms.Iniciar(); Siigo.Iniciar(); Facture.Iniciar();
+            Soap.Iniciar(); ApiFactura.Iniciar();
         }
 
         public static void Mapear(string prefijo, Action<HttpListenerContext> atender)

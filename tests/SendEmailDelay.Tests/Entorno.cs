@@ -34,11 +34,13 @@ namespace SendEmailDelay.Tests
             var inicio = new ProcessStartInfo("mono", "--debug src/bin/Debug/net48/SendEmailDelay.exe " + proceso)
             {
                 WorkingDirectory = Raiz,
-                UseShellExecute = false
+                UseShellExecute = false,
+                RedirectStandardInput = true
             };
             inicio.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (var programa = Process.Start(inicio))
             {
+                programa.StandardInput.Close();
                 Assert.True(programa.WaitForExit(180000), "the program did not close after " + proceso);
                 return programa.ExitCode;
             }
