@@ -10,6 +10,9 @@ pgbin=/usr/lib/postgresql/15/bin
 pgdata=/tmp/sendemaildelay-pg
 pgport=55432
 
+# The services left running must not inherit open descriptors (such as a flock lock).
+for fd in /proc/$$/fd/*; do fd=${fd##*/}; [ "$fd" -gt 2 ] && eval "exec $fd>&-" 2>/dev/null || true; done
+
 dotnet build SendEmailDelay.slnx -nologo -v q
 
 for pid in out/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; done
