@@ -451,7 +451,7 @@ CREATE TABLE guia (
     tipofacturanota                     varchar(50)  NOT NULL DEFAULT 'INVOIC',
 
     -- dates
-    fecregui                            timestamp,          -- registration date (Siigo paths)
+    fecreggui                           timestamp,          -- registration date (Siigo paths)
     documentdate                        timestamp,          -- document date (REST/SOAP paths)
 
     -- customer and credit terms (Siigo grouping)
@@ -596,7 +596,7 @@ $$;
 CREATE FUNCTION env_getguiapendientefacturaelectronica(tipofacturanota varchar DEFAULT 'INVOIC')
 RETURNS TABLE (
     codofi varchar, congui varchar, tipofacturanota varchar, noprocesar boolean,
-    fecregui timestamp, documentdate timestamp,
+    fecreggui timestamp, documentdate timestamp,
     codcli integer, codforpag integer, placre integer, diacorte integer,
     diafactura integer, guiarelacionada varchar,
     idecli varchar, id_identificacion integer, nombre_companiaori varchar,
@@ -622,7 +622,7 @@ LANGUAGE sql STABLE AS $$
                       AND l.congui = g.congui
                       AND l.tipofacturanota = g.tipofacturanota
                       AND l.noprocesar),
-           g.fecregui, g.documentdate,
+           g.fecreggui, g.documentdate,
            g.codcli, g.codforpag, g.placre, g.diacorte, g.diafactura, g.guiarelacionada,
            g.idecli, g.id_identificacion, g.nombre_companiaori,
            g.acquirername, g.acquirersurname, g.acquireraddress,
