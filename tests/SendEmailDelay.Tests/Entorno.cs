@@ -20,6 +20,22 @@ namespace SendEmailDelay.Tests
         public static readonly string Raiz = BuscarRaiz();
         public static string Salida => Path.Combine(Raiz, "out", "stubs");
 
+        /// <summary>Mails kept by the SMTP stand-in, oldest first: headers, then the body decoded.</summary>
+        public static string[] Correos()
+        {
+            string carpeta = Path.Combine(Salida, "correos");
+            string[] archivos = Directory.Exists(carpeta) ? Directory.GetFiles(carpeta, "*.eml") : new string[0];
+            Array.Sort(archivos, StringComparer.Ordinal);
+            return Array.ConvertAll(archivos, archivo =>
+            {
+                string texto = File.ReadAllText(archivo);
+                int cuerpo = texto.IndexOf("\r\n\r\n");
+                return texto.Contains("Content-Transfer-Encoding: base64")
+                    ? texto.Substring(0, cuerpo) + "\r\n\r\n" + System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(texto.Substring(cuerpo)))
+                    : texto;
+            });
+        }
+
         static string BuscarRaiz()
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
