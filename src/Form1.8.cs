@@ -296,8 +296,9 @@ namespace SendEmailDelay
 
                                 //Primero se valida si la responde es exitosa para tomar el request del invoice
                                 int _retry = 4;
-                                // The invoice number is written back only when the service answers
-                                // with a success status.
+                                // The invoice number is written back, and the PDF built and stored,
+                                // only when the service answers with a success status; a rejection
+                                // is logged with the service's answer.
                                 if (task.Result.IsSuccessStatusCode)
                                 {
                                     InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<InvoiceResponse>(readTask.Result.ToString());
@@ -324,7 +325,6 @@ namespace SendEmailDelay
                                     }
                                     while (_retry > 0);
 
-                                }
                                 #endregion
                                 paso = 9;
                                 //Se toma el pedido para proceder con la generación del pdf
@@ -361,6 +361,13 @@ namespace SendEmailDelay
                                     titulo = "Factura Generada, pero no se transmitio el PDF";
                                 }
                                 titulo = "Inconsistencia en servicio ResolucionDianPrefijoObtenerConsecutivo";
+                                }
+                                else
+                                {
+                                    insertarInconsistencia = true;
+                                    descripcionInconsistencia = $"Revice la guia porque el servicio rechazo la factura -- {readTask.Result}";
+                                    titulo = "Inconsistencia respuesta ws API";
+                                }
                             }
                             if (insertarInconsistencia)
                             {

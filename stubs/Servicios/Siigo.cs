@@ -8,8 +8,9 @@
 // /v1 needs "Authorization: Bearer <token from /auth>" and a Partner-Id header. Each document is kept
 // as <salida>/siigo/<id>.json = {tipo, recibido (the request), documento (the answer)}; the CUFE in
 // stamp.cufe is the hex SHA-384 of number + date + customer identification + total. A customer
-// identification listed in identificacionRechazadaSiigo is rejected with 400. Errors are
-// {"Errors":[{"Code","Message"}]}.
+// identification listed in identificacionRechazadaSiigo is rejected with 400; one listed in
+// identificacionRechazadaDianSiigo is created, but its stamp is refused (status Rejected, no CUFE).
+// Errors are {"Errors":[{"Code","Message"}]}.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -87,7 +88,8 @@ namespace Servicios
             lock (bloqueo)
             {
                 long numero = Siguiente("invoice");
-                string cufe = f.stamp?.send == true ? Cufe(numero, f.date, f.customer.identification, total) : null;
+                bool rechazadaDian = (Program.Config("identificacionRechazadaDianSiigo") ?? "").Split(',').Select(s => s.Trim()).Contains(f.customer.identification.Trim());
+                string cufe = f.stamp?.send == true && !rechazadaDian ? Cufe(numero, f.date, f.customer.identification, total) : null;
                 documento = JObject.FromObject(new
                 {
                     id,
@@ -103,7 +105,7 @@ namespace Servicios
                     observations = f.observations,
                     items,
                     payments = f.payments.Select(p => new { id = Entero(p?.id), value = p?.value ?? 0, due_date = p?.due_date }),
-                    stamp = new { status = cufe == null ? "Draft" : "Accepted", cufe },
+                    stamp = new { status = cufe != null ? "Accepted" : f.stamp?.send == true ? "Rejected" : "Draft", cufe },
                     mail = new { status = f.mail?.send == true ? "sent" : "not_sent", observations = (string)null },
                     metadata = new { created = DateTime.Now },
                     public_url = "http://127.0.0.1:" + Program.Config("puertoRest") + "/siigo/public/" + id
