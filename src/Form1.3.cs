@@ -100,6 +100,8 @@ namespace SendEmailDelay
                         pnumeroconsecutivo = "";
                         pCUFE = "";
                         pQR = "";
+                        dataJson = "";
+                        prefijo = "";
                         try
                         {
                             #region "variables"

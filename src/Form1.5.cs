@@ -96,6 +96,7 @@ namespace SendEmailDelay
                         CUFE_ = string.Empty;
                         QR_ = string.Empty;
                         factura = string.Empty;
+                        textoImpresion = "";
 
                         try
                         {

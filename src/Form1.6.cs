@@ -80,8 +80,7 @@ namespace SendEmailDelay
             string CUFE = string.Empty;
             string QR = string.Empty;
             string consecutivoDIAN = string.Empty;
-            // Holds the last API request and response text sent in this run. It is not cleared
-            // between rows, so a later log entry can carry the text from an earlier post.
+            // Holds the API request and response text of the current row, for its log entry.
             string requestAPI = string.Empty;
             try
             {
@@ -117,6 +116,7 @@ namespace SendEmailDelay
                         QR = "";
                         consecutivoDIAN = "";
                         consecutivoFact = "";
+                        requestAPI = "";
                         try
                         {
                             InconsistenciaAlConsultar = false;

@@ -14,6 +14,10 @@ namespace SendEmailDelay
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Bajo Mono, una llamada WCF sincronica hecha desde el hilo de la ventana con el
+            // WindowsFormsSynchronizationContext instalado se queda a veces esperando hasta el
+            // timeout (un minuto); sin ese contexto las llamadas responden.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Application.Run(new Form1());
         }
     }

@@ -17,6 +17,9 @@ dotnet build SendEmailDelay.slnx -nologo -v q
 
 for pid in out/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; done
 rm -rf out && mkdir -p out/stubs out/pdf
+# Prueba PDF (button2) exports to the fixed Windows path "c://archivos//pruebaPDF.pdf"; Mono on Linux
+# ignores MONO_IOMAP and takes it as ./c:/archivos/, so "c:" points into out/ (out/archivos).
+mkdir -p out/archivos && ln -sfn out "c:"
 
 if [ ! -f "$pgdata/PG_VERSION" ]; then
   mkdir -p "$pgdata" && chown postgres "$pgdata"

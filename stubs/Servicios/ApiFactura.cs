@@ -2,7 +2,8 @@
 // AuthorizedToken headers against the tokens ServiceAccess issued, computes the CUFE (invoice) or
 // CUDE (notes) and the QR text, keeps the posted document in <salida>/api/<tipo>-<Prefix><número>.json
 // and answers a ServiceResponse whose CodeMessage is 400 when the invoice's IssueDate falls outside
-// its resolution's StartDate..EndDate, 200 otherwise (401 for a bad token).
+// its resolution's StartDate..EndDate (a note's: outside the validity of its Prefix's resolution in
+// resoluciones.json), 200 otherwise (401 for a bad token).
 using System;
 using System.IO;
 using System.Linq;
@@ -62,6 +63,12 @@ namespace Servicios
             // The program uses Message as a format string ({0} = document number) for CodeMessage >= 300.
             var desde = (DateTime?)doc["StartDate"];
             var hasta = (DateTime?)doc["EndDate"];
+            if (!factura)
+            {
+                var resolucion = ServicioRangos.ResolucionDelPrefijo((string)doc["Prefix"], emision.Value);
+                desde = resolucion?.FechaVigenciaDesde;
+                hasta = resolucion?.FechaVigenciaHasta;
+            }
             if (desde != null && hasta != null && (emision.Value.Date < desde.Value.Date || emision.Value.Date > hasta.Value.Date))
             {
                 respuesta.CodeMessage = 400;

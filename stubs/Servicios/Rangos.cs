@@ -64,6 +64,22 @@ namespace Servicios
             }
         }
 
+        /// <summary>
+        /// The prefix's resolution in force on <paramref name="fecha"/>, else its last one (null without
+        /// one): the tax API stand-in checks a note's issue date against its validity.
+        /// </summary>
+        public static Resolucion ResolucionDelPrefijo(string prefijo, DateTime fecha)
+        {
+            lock (bloqueo)
+            {
+                string archivo = Path.Combine(Program.Salida, "resoluciones.json");
+                if (!File.Exists(archivo)) return null;
+                var delPrefijo = JsonConvert.DeserializeObject<DatosRangos>(File.ReadAllText(archivo), formato).Resoluciones
+                    .Where(r => string.Equals(r.Prefijo, prefijo, StringComparison.OrdinalIgnoreCase)).ToList();
+                return delPrefijo.FirstOrDefault(r => fecha.Date >= r.FechaVigenciaDesde.Date && fecha.Date <= r.FechaVigenciaHasta.Date) ?? delPrefijo.LastOrDefault();
+            }
+        }
+
         public ObtenerConsecutivoFE ObtenerConsecutivoFacturaElectronica(string prefijoPunto, short idPais, short idFilial) => Usar("ObtenerConsecutivoFacturaElectronica " + prefijoPunto, true, datos =>
         {
             var delPrefijo = datos.Resoluciones.Where(r => string.Equals(r.Prefijo, prefijoPunto, StringComparison.OrdinalIgnoreCase)).ToList();

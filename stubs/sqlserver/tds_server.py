@@ -580,7 +580,8 @@ class Session(socketserver.BaseRequestHandler):
                 found = collections.OrderedDict()
                 for oid, proname, kind, void, aname, mode, atype in cur.fetchall():
                     f = found.setdefault(oid, (proname, kind, void, {}))
-                    if aname:
+                    # A RETURNS TABLE / OUT column named like an argument must not hide the argument.
+                    if aname and not (mode in ('o', 't') and aname.lower() in f[3]):
                         f[3][aname.lower()] = (aname, mode, atype)
             self.procs[key] = list(found.values())
         candidates = self.procs[key]
