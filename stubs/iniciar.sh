@@ -15,7 +15,10 @@ for fd in /proc/$$/fd/*; do fd=${fd##*/}; [ "$fd" -gt 2 ] && eval "exec $fd>&-" 
 
 dotnet build SendEmailDelay.slnx -nologo -v q
 
-for pid in out/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; done
+pkill -f 'stubs/sqlserver/tds_server.py|Servicios.exe --salida' || true
+for puerto in 14330 18080 18081 2525; do
+  while (echo > /dev/tcp/127.0.0.1/$puerto) 2>/dev/null; do sleep 0.2; done
+done
 rm -rf out && mkdir -p out/stubs out/pdf
 # Prueba PDF (button2) exports to the fixed Windows path "c://archivos//pruebaPDF.pdf"; Mono on Linux
 # ignores MONO_IOMAP and takes it as ./c:/archivos/, so "c:" points into out/ (out/archivos).
@@ -34,9 +37,7 @@ $psql -d sendemaildelay -f db/schema.sql >/dev/null
 
 nohup /usr/bin/python3 stubs/sqlserver/tds_server.py --port 14330 \
   --dsn "host=/tmp port=$pgport dbname=sendemaildelay user=postgres" > out/tds.log 2>&1 &
-echo $! > out/tds.pid
 nohup mono --debug stubs/Servicios/bin/Debug/net48/Servicios.exe --salida out/stubs > out/servicios.log 2>&1 &
-echo $! > out/servicios.pid
 
 for puerto in 14330 18080 18081 2525; do
   for i in $(seq 100); do
