@@ -12,7 +12,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
@@ -72,9 +71,7 @@ namespace Servicios
             if (falta != null) { Rechazar(ctx, 400, "Falta " + falta); return; }
 
             string total = factura.Totales.General.ToString("0.00", CultureInfo.InvariantCulture);
-            string uuid;
-            using (var sha = SHA384.Create())
-                uuid = BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(c.Numero + c.FechaEmision + factura.Cliente.NumeroIdentificacion + total))).Replace("-", "").ToLowerInvariant();
+            string uuid = Program.Sha384(c.Numero + c.FechaEmision + factura.Cliente.NumeroIdentificacion + total);
             var respuesta = new ResponseEmision { isSuccess = true, requestId = Guid.NewGuid().ToString(), UUID = uuid, validatingErrorMessages = new List<string>() };
             lock (bloqueo)
             {

@@ -3,7 +3,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
 using System.Threading.Tasks;
@@ -24,8 +23,7 @@ namespace Servicios
             string texto = numero + fecha.ToString("yyyy-MM-dd") + fecha.ToString("HH:mm:ss") + "-05:00" + Valor(valor)
                 + "01" + Valor(iva) + "04" + Valor(0) + "03" + Valor(0) + Valor(total)
                 + nitEmisor + adquiriente + clave + Program.Config("tipoAmbiente");
-            using (var sha = SHA384.Create())
-                return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(texto)).Select(b => b.ToString("x2")));
+            return Program.Sha384(texto);
         }
 
         /// <summary>Base64 (UTF-8) of the QR text; the program turns "CUFE: " into the DIAN lookup link.</summary>

@@ -84,6 +84,13 @@ namespace Servicios
             ctx.Response.Close();
         }
 
+        /// <summary>Hex SHA-384 of the UTF-8 text: the CUFE/CUDE and UUID of the stand-ins.</summary>
+        public static string Sha384(string texto)
+        {
+            using (var sha = System.Security.Cryptography.SHA384.Create())
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(texto))).Replace("-", "").ToLowerInvariant();
+        }
+
         static readonly object bloqueo = new object();
 
         /// <summary>Appends one JSON line to a file of the output folder.</summary>

@@ -17,7 +17,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -185,11 +184,7 @@ namespace Servicios
 
         static string Cufe(long numero, string fecha, string identificacion, decimal total)
         {
-            using (var sha = SHA384.Create())
-            {
-                var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(numero + fecha + identificacion + total.ToString("0.00", CultureInfo.InvariantCulture)));
-                return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
-            }
+            return Program.Sha384(numero + fecha + identificacion + total.ToString("0.00", CultureInfo.InvariantCulture));
         }
 
         static int Entero(string texto) => int.TryParse(texto, out int valor) ? valor : 0;
