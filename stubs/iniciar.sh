@@ -9,13 +9,15 @@ raiz=$(pwd)
 pgbin=/usr/lib/postgresql/15/bin
 pgdata=/tmp/sendemaildelay-pg
 pgport=55432
+# Ids of the stand-ins this script started, kept beside the data folder (out/ is deleted below).
+pids=/tmp/sendemaildelay-pg.pids
 
 # The services left running must not inherit open descriptors (such as a flock lock).
 for fd in /proc/$$/fd/*; do fd=${fd##*/}; [ "$fd" -gt 2 ] && eval "exec $fd>&-" 2>/dev/null || true; done
 
 dotnet build SendEmailDelay.slnx -nologo -v q
 
-pkill -f 'stubs/sqlserver/tds_server.py|Servicios.exe --salida' || true
+if [ -f "$pids" ]; then kill $(cat "$pids") 2>/dev/null || true; rm -f "$pids"; fi
 for puerto in 14330 18080 18081 2525; do
   while (echo > /dev/tcp/127.0.0.1/$puerto) 2>/dev/null; do sleep 0.2; done
 done
@@ -37,7 +39,9 @@ $psql -d sendemaildelay -f db/schema.sql >/dev/null
 
 nohup /usr/bin/python3 stubs/sqlserver/tds_server.py --port 14330 \
   --dsn "host=/tmp port=$pgport dbname=sendemaildelay user=postgres" > out/tds.log 2>&1 &
+echo $! > "$pids"
 nohup mono --debug stubs/Servicios/bin/Debug/net48/Servicios.exe --salida out/stubs > out/servicios.log 2>&1 &
+echo $! >> "$pids"
 
 for puerto in 14330 18080 18081 2525; do
   for i in $(seq 100); do
