@@ -570,7 +570,7 @@ namespace SendEmailDelay
                 }
 
                 // cont and mensaje are form fields. cont counts only successful sends, and the
-                // error label shows mensaje, which SendMail sets only in its outer catch.
+                // error label shows mensaje, which SendMail sets on every failure.
                 if (SendMail(pstrEmail, strAsunto, strMensaje, true, strCCCorreo))
                 {
                     cont++;
@@ -638,10 +638,12 @@ namespace SendEmailDelay
                     catch (System.Net.Mail.SmtpException oSystemNetMailSmtpException)
                     {
                         Console.WriteLine(oSystemNetMailSmtpException.Message);
-                        // In a Windows Forms process this read can block the UI thread until the
-                        // console input returns, so the method returns false only after that.
-                        Console.ReadLine();
+                        mensaje = oSystemNetMailSmtpException.Message;
                         return false;
+                    }
+                    finally
+                    {
+                        smtp.Dispose();
                     }
                 }
             }

@@ -655,10 +655,8 @@ namespace SendEmailDelay
 
 
 
-                // Values are placed into the form body without URL encoding, so a message
-                // containing &, = or + would split or change the fields.
                 string postData = String.Format("user={0}&password={1}&msisdn={2}&sid={3}&msg={4}&fl={5}",
-                    userMsjCel, passwordMsjCel, msisdnMsjCel, sidMsjCel, mensaje, flMsjCel);
+                    userMsjCel, passwordMsjCel, Uri.EscapeDataString(msisdnMsjCel), sidMsjCel, Uri.EscapeDataString(mensaje), flMsjCel);
 
                 System.Net.WebRequest request = System.Net.WebRequest.Create(urlMsjCel);
                 request.Method = "POST";

@@ -59,7 +59,7 @@ namespace SendEmailDelay
             try
             {
                 // The settings are shown as read from configuration, with no checks on their
-                // values.
+                // values; the mail password and the database password are masked.
                 textBox1.Text = "Dias: " + ConfigurationManager.AppSettings["DiasAlertas"];
                 textBox1.Text += "\n\r Cantidad: " + ConfigurationManager.AppSettings["CantidadAlertas"];
                 textBox1.Text += "\n\r UrlSite: " + ConfigurationManager.AppSettings["UrlSite"];
@@ -67,15 +67,13 @@ namespace SendEmailDelay
                 textBox1.Text += "\n\r EmailNovedadesAdministrativas: " + ConfigurationManager.AppSettings["EmailNovedadesAdministrativas"];
                 textBox1.Text += "\n\r EmailEnvioDespacho_From: " + ConfigurationManager.AppSettings["EmailEnvioDespacho_From"];
                 textBox1.Text += "\n\r Emailserver: " + ConfigurationManager.AppSettings["Emailserver"];
-                textBox1.Text += "\n\r EmailPassWord: " + ConfigurationManager.AppSettings["EmailPassWord"];
+                textBox1.Text += "\n\r EmailPassWord: ********";
                 textBox1.Text += "\n\r Emailserver: " + ConfigurationManager.AppSettings["Emailserver"];
                 textBox1.Text += "\n\r mailServer: " + ConfigurationManager.AppSettings["mailServer"];
                 textBox1.Text += "\n\r EnableSsl: " + ConfigurationManager.AppSettings["EnableSsl"];
-                textBox1.Text += "\n\r connectionStringBD: " + ConfigurationManager.AppSettings["connectionStringBD"];
+                textBox1.Text += "\n\r connectionStringBD: " + new SqlConnectionStringBuilder(ConfigurationManager.AppSettings["connectionStringBD"]) { Password = "********" };
                 textBox1.Text += "\n\r FE_path_pdf: " + ConfigurationManager.AppSettings["FE_path_pdf"];
-                // Path.Combine returns the second argument unchanged when it starts with a
-                // backslash, so the path shown does not include BaseDirectory.
-                textBox1.Text += "\n\r FE_path_report: " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "\\reportes\\CrystalReport1.rpt");
+                textBox1.Text += "\n\r FE_path_report: " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "reportes\\CrystalReport1.rpt");
 
                 // The warehouse sync runs in the fixed order customers, suppliers, products on
                 // every load. An error in one skips the ones after it and is only logged.
@@ -257,9 +255,8 @@ namespace SendEmailDelay
             DateTime fechaActual = DateTime.Now;
             // AddMinutes(0) leaves the time unchanged.
             fechaActual = fechaActual.AddMinutes(0);
-            // Builds today's window from 00:00:00 to 23:59:00 as text. Records stamped in the last
-            // minute of the day fall outside it.
-            fechaActualF = fechaActual.ToString("yyyy-MM-dd 23:59:00");
+            // Builds today's window from 00:00:00 to 23:59:59 as text.
+            fechaActualF = fechaActual.ToString("yyyy-MM-dd 23:59:59");
             fechaActual = DateTime.Now;
             fechaActual = fechaActual.AddMinutes(0);
             fechaActualI = fechaActual.ToString("yyyy-MM-dd 00:00:00");
@@ -320,10 +317,18 @@ namespace SendEmailDelay
                 int id = Convert.ToInt32(row["ID"].ToString());
                 bool EnableSsl = Convert.ToBoolean(row["EnableSsl"]);
                 MailMessage message = new MailMessage();
-                // To.Add accepts a comma-separated list, and a malformed address throws before the
-                // send is attempted.
-                message.To.Add(to);
-                message.From = new System.Net.Mail.MailAddress(from, "", System.Text.Encoding.UTF8);
+                // To.Add accepts a comma-separated list. A malformed recipient or sender address is
+                // stored as the row's status, like an SMTP error, and the next row follows.
+                try
+                {
+                    message.To.Add(to);
+                    message.From = new System.Net.Mail.MailAddress(from, "", System.Text.Encoding.UTF8);
+                }
+                catch (Exception direccion)
+                {
+                    ActualizarBD(id, "Email: " + direccion.Message);
+                    continue;
+                }
                 message.Subject = subject;
                 message.SubjectEncoding = System.Text.Encoding.UTF8;
                 message.Body = body;
@@ -350,8 +355,12 @@ namespace SendEmailDelay
                 catch (SmtpException smtp)
                 {
                     Console.WriteLine("Email: " + smtp.Message);
-                    Console.ReadLine();
                     Mensaje = "Email: " + smtp.Message;
+                }
+                finally
+                {
+                    message.Dispose();
+                    client.Dispose();
                 }
                 // The row's status is written after both success and SMTP failure, so the stored
                 // text tells the two apart.
@@ -361,10 +370,11 @@ namespace SendEmailDelay
 
         private void ActualizarBD(int id, String Mensaje)
         {
+            SqlConnection con = null;
             try
             {
                 BDAcceso objBaseDatos = new BDAcceso();
-                SqlConnection con = objBaseDatos.GetConnectionPVentas();
+                con = objBaseDatos.GetConnectionPVentas();
                 SqlCommand cmd = new SqlCommand("ENV_UPDATEEMAILDELAY", con);
                 cmd.CommandType = CommandType.StoredProcedure;
                 SqlParameter pid = new SqlParameter("@id", SqlDbType.Int);
@@ -381,12 +391,14 @@ namespace SendEmailDelay
                 // used elsewhere, does not open it on its own.
                 con.Open();
                 cmd.ExecuteNonQuery();
-                con.Close();
             }
             catch (Exception e)
             {
                 Console.WriteLine("Base: " + e.Message);
-                Console.ReadLine();
+            }
+            finally
+            {
+                if (con != null) con.Close();
             }
         }
 
@@ -417,12 +429,11 @@ namespace SendEmailDelay
                         int idTipoEnvio = 0;
                         foreach (DataRow row in dtsvencimientos.Tables[0].Rows)
                         {
-                            // Only para, placaVehiculo and id are cleared for each row. CC and
-                            // idTipoEnvio keep their previous values when the current row leaves
-                            // them empty.
                             para = string.Empty;
                             placaVehiculo = string.Empty;
                             id = 0;
+                            CC = string.Empty;
+                            idTipoEnvio = 0;
                             if (row["EMAIL"] != null && row["EMAIL"].ToString() != string.Empty)
                             {
                                 para = row["EMAIL"].ToString();
@@ -534,8 +545,14 @@ namespace SendEmailDelay
                     Close();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                lblMensaje.Text = "Se presento un error en las alertas de vencimiento: " + ex.Message;
+                GrabarInconsistencia(version, "Error no controlado ComprobarCorreosVencimiento: " + ex.Message, "Error", true, "", "", 1000, "", "", "", "", "", "", false);
+                if (cerrar)
+                {
+                    Close();
+                }
             }
 
         }
@@ -583,8 +600,7 @@ namespace SendEmailDelay
                 SqlConnection con = objBaseDatos.GetConnectionPVentas();
                 SqlCommand cmd = new SqlCommand("get_Lista_TRP_REGISTROENVIOCORREOS", con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                // The third-party id is sent as SmallInt, so it must fit in -32768 to 32767.
-                cmd.Parameters.Add(BDAcceso.getSqlParameter("IDTERCERO", SqlDbType.SmallInt, 0, intIdTercero.ToString(), false));
+                cmd.Parameters.Add(BDAcceso.getSqlParameter("IDTERCERO", SqlDbType.Int, 0, intIdTercero.ToString(), false));
 
                 SqlDataAdapter daDtsdetalle = new SqlDataAdapter(cmd);
 

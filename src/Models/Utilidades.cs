@@ -74,10 +74,11 @@ namespace SendEmailDelay.Models
                     catch (SmtpException ex)
                     {
                         Console.WriteLine(ex.Message);
-                        // On an SMTP error this waits for console input before returning, which
-                        // blocks an unattended run.
-                        Console.ReadLine();
                         return false;
+                    }
+                    finally
+                    {
+                        smtp.Dispose();
                     }
                 }
             }

@@ -1,7 +1,7 @@
 // Stand-in for the SMS gateway (urlMsjCel in src/App.config) at /sms. It takes the two ways the
 // program sends a text: GET ?username=&password=&to=&text= (EnviarSms.SendSms) and a form POST
-// user=&password=&msisdn=&sid=&msg=&fl= (Form1.EnvioPostMSN). Neither caller URL-encodes the values,
-// so a piece without a known "name=" is taken as part of the previous value (a "&" inside the text).
+// user=&password=&msisdn=&sid=&msg=&fl= (Form1.EnvioPostMSN). Both callers URL-encode the values; the
+// query or body is split on "&" as a gateway does, and a piece without a known "name=" is dropped.
 // Wrong user/password (usuarioSms/claveSms) gives 401; each accepted message is appended to
 // <salida>/sms.jsonl as {number, text, time, method}.
 using System;
@@ -49,22 +49,17 @@ namespace Servicios
         }
 
         static string Valor(Dictionary<string, string> campos, string llave) =>
-            campos.TryGetValue(llave, out var v) ? Uri.UnescapeDataString(v) : null;
+            campos.TryGetValue(llave, out var v) ? Uri.UnescapeDataString(v.Replace('+', ' ')) : null;
 
         static Dictionary<string, string> Campos(string texto, params string[] llaves)
         {
             var campos = new Dictionary<string, string>();
-            string anterior = null;
             foreach (var parte in texto.Split('&'))
             {
                 int igual = parte.IndexOf('=');
                 string llave = igual > 0 ? parte.Substring(0, igual) : null;
                 if (llave != null && llaves.Contains(llave) && !campos.ContainsKey(llave))
-                {
                     campos[llave] = parte.Substring(igual + 1);
-                    anterior = llave;
-                }
-                else if (anterior != null) campos[anterior] += "&" + parte;
             }
             return campos;
         }

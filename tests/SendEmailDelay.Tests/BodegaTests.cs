@@ -58,6 +58,20 @@ namespace SendEmailDelay.Tests
         }
 
         [Fact]
+        public void AlCargarMuestraLaConfiguracionSinSusClaves()
+        {
+            using (var form = new Form1())
+            {
+                typeof(Form1).GetMethod("Form1_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                string texto = ((System.Windows.Forms.TextBox)typeof(Form1).GetField("textBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
+                Assert.Contains("EmailPassWord: ********", texto);
+                Assert.Contains("Password=********", texto);
+                Assert.DoesNotContain("clave-smtp", texto);
+                Assert.DoesNotContain("Password=sa", texto);
+            }
+        }
+
+        [Fact]
         public void ClientesYProveedoresSoloSeInsertanLosFaltantes()
         {
             Entorno.Sql("INSERT INTO cli_clientes (idecli, nombre_compania, nomcli) VALUES ('800100200', 'Nombre Propio', 'Pedro')");

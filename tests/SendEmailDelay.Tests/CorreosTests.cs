@@ -21,8 +21,6 @@ namespace SendEmailDelay.Tests
             string carpeta = Path.Combine(Entorno.Salida, "correos");
             if (Directory.Exists(carpeta)) Directory.Delete(carpeta, true);
             File.Delete(ArchivoSms);
-            // Los errores SMTP esperan una linea de la consola.
-            Console.SetIn(TextReader.Null);
         }
 
         static void Encolar(int id, string para, string celular, bool retenido) =>
@@ -76,17 +74,32 @@ namespace SendEmailDelay.Tests
             Encolar(1, "nueve@correo.test", "300123456", false);
             Encolar(2, "once@correo.test", "30012345678", false);
             Encolar(3, "nadie@rechazo.test", "3005556677", false);
-            Encolar(4, "diez@correo.test", "3001112233", false);
+            Encolar(4, "sin arroba.test", "3009998877", false);
+            Encolar(5, "diez@correo.test", "3001112233", false);
+
+            // Con la entrada estandar abierta, un rechazo no espera a la consola.
+            Assert.Equal(0, Entorno.Ejecutar("SenEmailDelay"));
+
+            Assert.Equal(new[] { "X-Envelope-To: <nueve@correo.test>", "X-Envelope-To: <once@correo.test>", "X-Envelope-To: <diez@correo.test>" }, Destinatarios());
+            Assert.Equal(new[] { "{\"number\":\"3001112233\",\"text\":\"Guia 5 despachada\"" }, Sms());
+            var estados = Estados();
+            Assert.Equal(new[] { "1|True|Correo Enviado", "2|True|Correo Enviado", "5|True|Correo Enviado" }, estados.Where((e, i) => i != 2 && i != 3));
+            // El rechazo del servidor y la direccion mal formada quedan como estado y sacan la fila
+            // de la cola.
+            Assert.StartsWith("3|True|Email: ", estados[2]);
+            Assert.StartsWith("4|True|Email: ", estados[3]);
+        }
+
+        [Fact]
+        public void SmsLlevaElTextoCompletoConSusSimbolos()
+        {
+            Encolar(1, "cliente1@correo.test", "3001234567", false);
+            Entorno.Sql("UPDATE env_emaildelay SET mensajemsn = 'Guia 1 #45: caja & sobre + 2' WHERE id = 1");
 
             using (var form = new Form1())
                 form.SenEmailDelay();
 
-            Assert.Equal(new[] { "X-Envelope-To: <nueve@correo.test>", "X-Envelope-To: <once@correo.test>", "X-Envelope-To: <diez@correo.test>" }, Destinatarios());
-            Assert.Equal(new[] { "{\"number\":\"3001112233\",\"text\":\"Guia 4 despachada\"" }, Sms());
-            var estados = Estados();
-            Assert.Equal(new[] { "1|True|Correo Enviado", "2|True|Correo Enviado", "4|True|Correo Enviado" }, estados.Where((e, i) => i != 2));
-            // El rechazo del servidor queda como estado y saca la fila de la cola.
-            Assert.StartsWith("3|True|Email: ", estados[2]);
+            Assert.Equal(new[] { "{\"number\":\"3001234567\",\"text\":\"Guia 1 #45: caja & sobre + 2\"" }, Sms());
         }
     }
 }

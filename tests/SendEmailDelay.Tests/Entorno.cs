@@ -54,9 +54,9 @@ namespace SendEmailDelay.Tests
                 RedirectStandardInput = true
             };
             inicio.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // Standard input stays open, as a terminal that nobody types into.
             using (var programa = Process.Start(inicio))
             {
-                programa.StandardInput.Close();
                 Assert.True(programa.WaitForExit(180000), "the program did not close after " + proceso);
                 return programa.ExitCode;
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.IO;
 using System.Net;
@@ -14,8 +15,8 @@ namespace BRIDEVEL.Clases.EnviarSms
         {
             var reqType = "username=" + ConfigurationManager.AppSettings["userMsjCel"];
             var reqDetailsPass = "&password=" + ConfigurationManager.AppSettings["passwordMsjCel"];
-            var reqDetailsNumber = "&to=" + strNumber;
-            var reqBody = "&text=" + strText;
+            var reqDetailsNumber = "&to=" + Uri.EscapeDataString(strNumber);
+            var reqBody = "&text=" + Uri.EscapeDataString(strText);
             var url = ConfigurationManager.AppSettings["urlMsjCel"];
             // The configured URL must already end where the query starts, because "username=" is
             // appended directly with no separator.
