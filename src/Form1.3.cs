@@ -451,8 +451,8 @@ namespace SendEmailDelay
                                                 Name = "IVA"
                                             });
 
-                                            // The supplier party reuses the acquirer's address and
-                                            // name columns.
+                                            // The supplier is the issuer: the company's name and the
+                                            // address of the branch that issued the guide.
                                             model.AccountingSupplierParty = new AccountingSupplierParty
                                             {
                                                 Party = new Party
@@ -462,15 +462,13 @@ namespace SendEmailDelay
                                                         Addresses = new List<FacturacionElectronica_v2.Model.Bill.Address>
                                                         {
                                                             new FacturacionElectronica_v2.Model.Bill.Address {
-                                                                ID = DataFE["codciu_dane"].ToString(),
-                                                                CityName = DataFE["ciu_dane"].ToString(),
-                                                                PostalZone = DataFE["AcquirerPostalCode"].ToString(),
-                                                                CountrySubentity = DataFE["ciu_dane"].ToString(),
-                                                                CountrySubentityCode = DataFE["codDepto_dane"].ToString(),
+                                                                CityName = DataFE["SolutionCenterCity"].ToString(),
+                                                                PostalZone = DataFE["SolutionCenterPostalCode"].ToString(),
+                                                                CountrySubentity = DataFE["SolutionCenterCity"].ToString(),
                                                                 AddressLines = new List<FacturacionElectronica_v2.Model.Bill.AddressLine>
                                                                 {
                                                                     new FacturacionElectronica_v2.Model.Bill.AddressLine{
-                                                                        Line = DataFE["AcquirerAddress"].ToString()
+                                                                        Line = DataFE["SolutionCenterAddress"].ToString()
                                                                     }
                                                                 },
                                                                 Countries = new List<FacturacionElectronica_v2.Model.Bill.Country>{
@@ -485,7 +483,7 @@ namespace SendEmailDelay
                                                     },
                                                     PartyTaxScheme = new PartyTaxScheme
                                                     {
-                                                        RegistrationName = DataFE["AcquirerName"].ToString() + " " + DataFE["AcquirerSurName"].ToString(),
+                                                        RegistrationName = Empresa(),
                                                         TaxSchemes = new List<FacturacionElectronica_v2.Model.Bill.TaxScheme>()
                                                     }
                                                 }
@@ -939,11 +937,11 @@ namespace SendEmailDelay
             finally
             {
                 //cerrar conexiones de los servicios
-                servicioGeneracionCodigos.Close();
+                if (servicioGeneracionCodigos.State == System.ServiceModel.CommunicationState.Faulted) servicioGeneracionCodigos.Abort(); else servicioGeneracionCodigos.Close();
                 // The service clients are closed whether the run ended normally or through an
-                // exception.
-                servicioRangos.Close();
-                servicioRepresentacion.Close();
+                // exception; a faulted one is aborted, since Close would throw.
+                if (servicioRangos.State == System.ServiceModel.CommunicationState.Faulted) servicioRangos.Abort(); else servicioRangos.Close();
+                if (servicioRepresentacion.State == System.ServiceModel.CommunicationState.Faulted) servicioRepresentacion.Abort(); else servicioRepresentacion.Close();
                 //limpiar memoria las variables
                 servicioGeneracionCodigos = null;
                 requestGeneracionCodigos = null;

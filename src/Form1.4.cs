@@ -88,6 +88,7 @@ namespace SendEmailDelay
                     CUFE_log = "";
                     QR_log = "";
                     resolucion_log = "";
+                    prefijo = "";
 
                     try
                     {
@@ -547,11 +548,10 @@ namespace SendEmailDelay
             finally
             {
                 // The clients are closed in finally, so their channels are released even when the
-                // batch query fails. Close on a faulted channel throws, and that exception leaves
-                // this method.
-                clientEnvioFE.Close();
-                serviceRangosClient.Close();
-                clienteEnvioFE.Close();
+                // batch query fails. A faulted channel is aborted, since Close would throw.
+                if (clientEnvioFE.State == System.ServiceModel.CommunicationState.Faulted) clientEnvioFE.Abort(); else clientEnvioFE.Close();
+                if (serviceRangosClient.State == System.ServiceModel.CommunicationState.Faulted) serviceRangosClient.Abort(); else serviceRangosClient.Close();
+                if (clienteEnvioFE.State == System.ServiceModel.CommunicationState.Faulted) clienteEnvioFE.Abort(); else clienteEnvioFE.Close();
 
                 clientEnvioFE = null;
                 codigosGenerados = null;

@@ -20,13 +20,19 @@ namespace SendEmailDelay
     public partial class Form1 : Form
     {
         /// <summary>
-        /// Issues one credit ("NC") or debit ("ND") note for each pending guide, stopping after the
-        /// configured number of seconds. Each guide runs through numbered steps held in paso1: 1
+        /// Issues one credit note ("NC") for each pending guide, stopping after the configured number
+        /// of seconds; a debit note type ("ND") is handed to EnviarNotaDebitoElectronica. Each guide runs through numbered steps held in paso1: 1
         /// email check, 3 note number, 6 tax API, 7 QR, 8 PDF, 10 database update. Any failure is
         /// logged with the step it reached and does not stop the next guide.
         /// </summary>
         private void EnviarNotaCreditoElectronica(bool cerrar, string TipoFacturaNota)
         {
+            // A debit note is built and posted as such by EnviarNotaDebitoElectronica.
+            if (TipoFacturaNota == "ND")
+            {
+                EnviarNotaDebitoElectronica(cerrar, TipoFacturaNota);
+                return;
+            }
 
             var client = new generacioncodigosfe.GeneracionCodigosFEClient();
             var codigosGenerados = new generacioncodigosfe.CodigosGenerados();
@@ -344,20 +350,20 @@ namespace SendEmailDelay
                                         nota.AccountingCustomerParty = accountingCustomerParty;
 
 
+                                        // The supplier is the issuer: the company's name and the
+                                        // address of the branch that issued the guide.
                                         FacturacionElectronica_v2.Model.Bill.Party party2 = new FacturacionElectronica_v2.Model.Bill.Party();
                                         physicalLocation = new FacturacionElectronica_v2.Model.Bill.PhysicalLocation();
 
                                         addresa = new FacturacionElectronica_v2.Model.Bill.Address()
                                         {
-                                            ID = rowTable["codciu_dane"].ToString(),
-                                            CityName = rowTable["ciu_dane"].ToString(),
-                                            PostalZone = rowTable["AcquirerPostalCode"].ToString(),
-                                            CountrySubentity = rowTable["ciu_dane"].ToString(),
-                                            CountrySubentityCode = rowTable["codDepto_dane"].ToString(),
+                                            CityName = rowTable["SolutionCenterCity"].ToString(),
+                                            PostalZone = rowTable["SolutionCenterPostalCode"].ToString(),
+                                            CountrySubentity = rowTable["SolutionCenterCity"].ToString(),
                                             AddressLines = new List<FacturacionElectronica_v2.Model.Bill.AddressLine>()
 
                                         };
-                                        addresa.AddressLines.Add(new FacturacionElectronica_v2.Model.Bill.AddressLine() { Line = rowTable["AcquirerAddress"].ToString() });
+                                        addresa.AddressLines.Add(new FacturacionElectronica_v2.Model.Bill.AddressLine() { Line = rowTable["SolutionCenterAddress"].ToString() });
                                         addresa.Countries = new List<FacturacionElectronica_v2.Model.Bill.Country>() { new FacturacionElectronica_v2.Model.Bill.Country() { IdentificationCode = "CO", Name = "Colombia" } };
 
                                         physicalLocation.Addresses = new List<FacturacionElectronica_v2.Model.Bill.Address>() { addresa };
@@ -365,7 +371,7 @@ namespace SendEmailDelay
 
                                         party2.PartyTaxScheme = new FacturacionElectronica_v2.Model.Bill.PartyTaxScheme()
                                         {
-                                            RegistrationName = partyName.Name,
+                                            RegistrationName = Empresa(),
                                             TaxSchemes = new List<FacturacionElectronica_v2.Model.Bill.TaxScheme>()
                                         };
                                         party2.PartyTaxScheme.TaxSchemes.Add(new FacturacionElectronica_v2.Model.Bill.TaxScheme() { ID = "01", Name = "IVA" });
@@ -512,6 +518,10 @@ namespace SendEmailDelay
                                         catch (Exception Ex)
                                         {
                                             throw Ex;
+                                        }
+                                        finally
+                                        {
+                                            httpClient.Dispose();
                                         }
                                     }
 
@@ -701,10 +711,11 @@ namespace SendEmailDelay
 
             finally
             {
-                // The WCF clients are closed whether the run finished, timed out or failed.
-                client.Close();
-                rangos.Close();
-                representaciongrafica.Close();
+                // The WCF clients are closed whether the run finished, timed out or failed; a
+                // faulted one is aborted, since Close would throw.
+                if (client.State == System.ServiceModel.CommunicationState.Faulted) client.Abort(); else client.Close();
+                if (rangos.State == System.ServiceModel.CommunicationState.Faulted) rangos.Abort(); else rangos.Close();
+                if (representaciongrafica.State == System.ServiceModel.CommunicationState.Faulted) representaciongrafica.Abort(); else representaciongrafica.Close();
 
                 client = null;
                 codigosGenerados = null;

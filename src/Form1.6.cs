@@ -30,14 +30,20 @@ namespace SendEmailDelay
     public partial class Form1 : Form
     {
         /// <summary>
-        /// Processes every pending guide of one type (debit or credit note, per TipoFacturaNota) in
-        /// a single pass. Each guide gets a note number, is posted to the e-invoicing API, gets a
+        /// Processes every pending debit note in a single pass; a credit note type is handed to
+        /// EnviarNotaCreditoElectronica. Each guide gets a note number, is posted to the e-invoicing API, gets a
         /// QR bitmap and PDF, and is saved to the database. Any row that fails is logged through
         /// GrabarInconsistencia and the loop moves on to the next row. When cerrar is true, the
         /// form closes once the pass ends.
         /// </summary>
         private void EnviarNotaDebitoElectronica(bool cerrar, string TipoFacturaNota)
         {
+            // A credit note is built and posted as such by EnviarNotaCreditoElectronica.
+            if (TipoFacturaNota != EnumNotaFactura.ND.ToString())
+            {
+                EnviarNotaCreditoElectronica(cerrar, TipoFacturaNota);
+                return;
+            }
             // These request and response objects are created once and reused for every row. Each
             // row overwrites their fields, so a value set for one guide stays in place until the
             // next guide sets it again.
@@ -366,6 +372,8 @@ namespace SendEmailDelay
                                                     }
                                                 }
                                             },
+                                            // The supplier is the issuer: the company's name and the
+                                            // address of the branch that issued the guide.
                                             AccountingSupplierParty = new FacturacionElectronica_v2.Model.Bill.AccountingSupplierParty
                                             {
                                                 Party = new FacturacionElectronica_v2.Model.Bill.Party
@@ -376,16 +384,14 @@ namespace SendEmailDelay
                                                         {
                                                             new FacturacionElectronica_v2.Model.Bill.Address()
                                                             {
-                                                                ID = dr["codciu_dane"].ToString(),
-                                                                CityName = dr["ciu_dane"].ToString(),
-                                                                PostalZone = dr["AcquirerPostalCode"].ToString(),
-                                                                CountrySubentity = dr["ciu_dane"].ToString(),
-                                                                CountrySubentityCode = dr["codDepto_dane"].ToString(),
+                                                                CityName = dr["SolutionCenterCity"].ToString(),
+                                                                PostalZone = dr["SolutionCenterPostalCode"].ToString(),
+                                                                CountrySubentity = dr["SolutionCenterCity"].ToString(),
                                                                 AddressLines = new List<FacturacionElectronica_v2.Model.Bill.AddressLine>
                                                                 {
                                                                     new FacturacionElectronica_v2.Model.Bill.AddressLine
                                                                     {
-                                                                        Line = dr["AcquirerAddress"].ToString()
+                                                                        Line = dr["SolutionCenterAddress"].ToString()
                                                                     }
                                                                 },
                                                                 Countries = new List<FacturacionElectronica_v2.Model.Bill.Country>
@@ -401,7 +407,7 @@ namespace SendEmailDelay
                                                     },
                                                     PartyTaxScheme = new FacturacionElectronica_v2.Model.Bill.PartyTaxScheme
                                                     {
-                                                        RegistrationName = dr["AcquirerName"].ToString() + " " + dr["AcquirerSurName"].ToString(),
+                                                        RegistrationName = Empresa(),
                                                         TaxSchemes = new List<FacturacionElectronica_v2.Model.Bill.TaxScheme>()
                                                         {
                                                             new FacturacionElectronica_v2.Model.Bill.TaxScheme
@@ -543,6 +549,10 @@ namespace SendEmailDelay
                                         {
                                             mensaje = "Error en DownloadRequest 5. Exception";
                                             throw ex;
+                                        }
+                                        finally
+                                        {
+                                            _httpClient.Dispose();
                                         }
                                     }
 
@@ -709,8 +719,8 @@ namespace SendEmailDelay
             finally
             {
                 /*nuevas conexiones web*/
-                wsObtenerRangoFacturacionElectronica.Close();
-                wsObtenerRepresentaciongrafica.Close();
+                if (wsObtenerRangoFacturacionElectronica.State == System.ServiceModel.CommunicationState.Faulted) wsObtenerRangoFacturacionElectronica.Abort(); else wsObtenerRangoFacturacionElectronica.Close();
+                if (wsObtenerRepresentaciongrafica.State == System.ServiceModel.CommunicationState.Faulted) wsObtenerRepresentaciongrafica.Abort(); else wsObtenerRepresentaciongrafica.Close();
 
                 /*destruimos las conexiones*/
                 respObtenerToken = null;

@@ -42,10 +42,10 @@ namespace SendEmailDelay
                 var Content = consu.Result.Content.ReadAsStringAsync();
 
                 FacturacionElectronica_v2.Model.Bill.ServiceResponse MDL_ServResponse = new FacturacionElectronica_v2.Model.Bill.ServiceResponse();
-                // The body is parsed but the result is never inspected, so true only means a
-                // response arrived and parsed, not that the service accepted the invoice.
+                // True only when the service accepted the invoice: a CodeMessage of 300 or more is
+                // a rejection, as in the invoice and note runs.
                 FacturacionElectronica_v2.Model.Bill.ServiceResponse myResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(Content.Result.ToString());
-                return true;
+                return myResponse.CodeMessage < 300;
             }
             catch (Exception ex)
             {
@@ -384,7 +384,7 @@ namespace SendEmailDelay
             {
 
                 BDAcceso miConexion = new BDAcceso();
-                SqlConnection cnn = miConexion.GetConnectionPVentas();
+                using SqlConnection cnn = miConexion.GetConnectionPVentas();
                 SqlCommand cmd = new SqlCommand("ENV_UPDATEGUIAPENDIENTEFACTURAELECTRONICA", cnn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 // RESOLUCION arrives as a string but is sent as BigInt, so it must hold only
@@ -470,7 +470,7 @@ namespace SendEmailDelay
             {
 
                 BDAcceso miConexion = new BDAcceso();
-                SqlConnection cnn = miConexion.GetConnectionPVentas();
+                using SqlConnection cnn = miConexion.GetConnectionPVentas();
                 SqlCommand cmd = new SqlCommand("ENV_UPDATEENVIOPDFFACTURAELECTRONICA", cnn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 SqlParameter miParametroSql = new SqlParameter("@CODOFI", SqlDbType.VarChar);
@@ -552,8 +552,11 @@ namespace SendEmailDelay
 
                 //Convierte PDF a Base64
                 string pdfBase64 = encodeFileToBase64Binary(TempFileName);
-                // If reading the exported file fails, encodeFileToBase64Binary returns null, so
-                // Item1 can be true while Item2 is null.
+                // encodeFileToBase64Binary returns null when the exported file cannot be read.
+                if (pdfBase64 == null)
+                {
+                    return new Tuple<bool, string>(false, "Error CrearPDF: no se pudo leer el archivo " + TempFileName);
+                }
                 return new Tuple<bool, string>(true, pdfBase64);
             }
             catch (Exception ex)

@@ -33,9 +33,9 @@ namespace SendEmailDelay.Tests
         {
             Entorno.Sql(@"INSERT INTO guia (codofi, congui, tipofacturanota, documentdate, acquirername, acquirersurname, acquireraddress, acquirerpostalcode,
                     adquireremail, clientid, acquireridentificationtype, acquirerdocumentidentificationtype, acquirerregimen, electronicinvoiceclienttypeid,
-                    electronicinvoiceclientid, codciu_dane, ciu_dane, coddepto_dane, prefix, countryid, filialid, employmentlogin, descon, grossamount, totalvalue)
+                    electronicinvoiceclientid, codciu_dane, ciu_dane, coddepto_dane, prefix, countryid, filialid, employmentlogin, descon, grossamount, totalvalue, solutioncenteraddress)
                 VALUES ('001', @p0, 'INVOIC', @p1, 'Ana', 'Rojas', 'Calle 10 # 5-20', '110111', @p2, @p3, 1, 31, 2, 1, 'EC1', '11001', 'Bogota', '11',
-                    'SETT', 57, 1, 'facturador', 'Flete Bogota-Cali', 100000, 100000)",
+                    'SETT', 57, 1, 'facturador', 'Flete Bogota-Cali', 100000, 100000, 'Cra 7 # 71-21')",
                 congui, fecha ?? DateTime.Today, correo, identificacion);
         }
 
@@ -68,8 +68,15 @@ namespace SendEmailDelay.Tests
         {
             NuevaGuia("1001");
             NuevaGuia("1002");
+            Entorno.Sql("DELETE FROM trp_empresa");
+            Entorno.Sql("INSERT INTO trp_empresa (nombre) VALUES ('Transportes Andinos S.A.S.')");
 
             Assert.Equal(0, Entorno.Ejecutar("EnviarFacturaElectronica"));
+
+            // El emisor es la empresa, con la direccion de la sucursal de la guia.
+            var emisor = JObject.Parse(File.ReadAllText(Path.Combine(Api, "factura-SETT1.json")))["AccountingSupplierParty"]["Party"];
+            Assert.Equal("Transportes Andinos S.A.S.", (string)emisor["PartyTaxScheme"]["RegistrationName"]);
+            Assert.Equal("Cra 7 # 71-21", (string)emisor["PhysicalLocation"]["Addresses"][0]["AddressLines"][0]["Line"]);
 
             Assert.Empty(Entorno.Consultar("SELECT id FROM env_logfacturaelectronica").Rows);
             foreach (var (congui, consecutivo) in new[] { ("1001", 1L), ("1002", 2L) })

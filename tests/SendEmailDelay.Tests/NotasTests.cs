@@ -33,9 +33,9 @@ namespace SendEmailDelay.Tests
             Entorno.Sql(@"INSERT INTO guia (codofi, congui, tipofacturanota, documentdate, adquireremail, prefix, countryid, filialid, clientid,
                     acquireridentificationtype, acquirerdocumentidentificationtype, acquirerregimen, electronicinvoiceclienttypeid, electronicinvoiceclientid,
                     acquirername, acquirersurname, acquireraddress, acquirerpostalcode, codciu_dane, ciu_dane, coddepto_dane, employmentlogin, descon,
-                    grossamount, totalvalue)
+                    grossamount, totalvalue, solutioncenteraddress)
                 VALUES ('BOG', @p0, @p1, @p2, @p3, 'SETT', 1, 1, '800111222', 2, 31, 2, 1, '900123456', 'Carga', 'Andina', 'Calle 1 # 2-3', '110111',
-                    '11001', 'Bogota', '11', 'robot', 'Ajuste flete', 20000, 23800)",
+                    '11001', 'Bogota', '11', 'robot', 'Ajuste flete', 20000, 23800, 'Cra 7 # 71-21')",
                 congui, tipo, fecha ?? DateTime.Today, correo);
         }
 
@@ -60,6 +60,8 @@ namespace SendEmailDelay.Tests
         {
             NuevaNota("2001", tipo, 55);
             NuevaNota("2002", tipo, 56, correo: "correo-malo");
+            Entorno.Sql("DELETE FROM trp_empresa");
+            Entorno.Sql("INSERT INTO trp_empresa (nombre) VALUES ('Transportes Andinos S.A.S.')");
 
             Assert.Equal(0, Entorno.Ejecutar(tipo));
 
@@ -68,6 +70,10 @@ namespace SendEmailDelay.Tests
             Assert.Equal(numero, nota["consecutivodian"]);
             string enviada = File.ReadAllText(Api(tipo, numero));
             Assert.Contains(@"""BillId"":""55""", enviada);
+            // El emisor es la empresa, con la direccion de la sucursal de la guia.
+            var emisor = Newtonsoft.Json.Linq.JObject.Parse(enviada)["AccountingSupplierParty"]["Party"];
+            Assert.Equal("Transportes Andinos S.A.S.", (string)emisor["PartyTaxScheme"]["RegistrationName"]);
+            Assert.Equal("Cra 7 # 71-21", (string)emisor["PhysicalLocation"]["Addresses"][0]["AddressLines"][0]["Line"]);
             Assert.Equal(96, ((string)nota["cufe"]).Length);
             Assert.Contains("NumFac: SETT" + numero, Encoding.UTF8.GetString(Convert.FromBase64String((string)nota["qr"])));
             Assert.Equal("BM", Encoding.ASCII.GetString((byte[])nota["qrcode"], 0, 2));
@@ -85,6 +91,21 @@ namespace SendEmailDelay.Tests
 
         [Fact]
         public void NotaDebitoTomaNumeroDelRangoDeDebito() => EmiteNotaConNumeroDeSuTipo("ND", 800);
+
+        [Fact]
+        public void CadaMetodoEmiteLaNotaDeSuTipo()
+        {
+            NuevaNota("5001", "NC", 85);
+            NuevaNota("5002", "ND", 86);
+
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+            using (var form = new Form1())
+                foreach (var (metodo, tipo) in new[] { ("EnviarNotaDebitoElectronica", "NC"), ("EnviarNotaCreditoElectronica", "ND") })
+                    typeof(Form1).GetMethod(metodo, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { false, tipo });
+
+            Assert.Contains(@"""CreditNoteId"":500", File.ReadAllText(Api("NC", 500)));
+            Assert.Contains(@"""DebitNoteId"":800", File.ReadAllText(Api("ND", 800)));
+        }
 
         [Fact]
         public void NotaQueSuperoElApiSeEmiteConNumeroYCodigosGuardados()
