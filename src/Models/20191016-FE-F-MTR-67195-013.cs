@@ -306,11 +306,8 @@ namespace SendEmailDelay.Models
         public decimal TotalReteIva { get; set; }
         [XmlAttribute(AttributeName = "TotalReteIca")]
         public decimal TotalReteIca { get; set; }
-        /// <summary>
-        /// Base is typed DateTime, so the attribute must hold xs:dateTime text to be read.
-        /// </summary>
         [XmlAttribute(AttributeName = "Base")]
-        public DateTime Base { get; set; }
+        public decimal Base { get; set; }
         [XmlAttribute(AttributeName = "TotalIva")]
         public decimal TotalIva { get; set; }
         [XmlAttribute(AttributeName = "TotalImpoconsumo")]
@@ -581,12 +578,8 @@ namespace SendEmailDelay.Models
         public Totales Totales { get; set; }
         [XmlAttribute(AttributeName = "Currency")]
         public string Currency { get; set; }
-        /// <summary>
-        /// ExchangeRate is read and written as an xs:dateTime, so a numeric rate in this attribute
-        /// fails to parse.
-        /// </summary>
         [XmlAttribute(AttributeName = "ExchangeRate")]
-        public DateTime ExchangeRate { get; set; }
+        public decimal ExchangeRate { get; set; }
     }
 
     [XmlRoot(ElementName = "Categoria")]

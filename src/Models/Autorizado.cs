@@ -10,10 +10,10 @@ namespace SendEmailDelay.Models
         [XmlAttribute(AttributeName="TipoIdentificacion")]
         public int TipoIdentificacion { get; set; } 
         /// <summary>
-        /// Integer: identifiers above Int32 fail deserialization, and leading zeros are lost.
+        /// Long, as in Cliente, so ten-digit identifiers fit.
         /// </summary>
         [XmlAttribute(AttributeName="NumeroIdentificacion")]
-        public int NumeroIdentificacion { get; set; } 
+        public long NumeroIdentificacion { get; set; } 
         [XmlAttribute(AttributeName="DV")]
         public int DV { get; set; } 
         [XmlAttribute(AttributeName="Nombre")]

@@ -10,13 +10,12 @@ namespace SendEmailDelay.Models
         [XmlAttribute(AttributeName="Nombre")]
         public string Nombre { get; set; } 
         /// <summary>
-        /// Integer phone numbers: leading zeros are lost, and more than ten digits, or values above
-        /// Int32, fail deserialization.
+        /// Phone numbers are kept as text, with their leading zeros and any length.
         /// </summary>
         [XmlAttribute(AttributeName="Telefono")]
-        public int Telefono { get; set; } 
+        public string Telefono { get; set; } 
         [XmlAttribute(AttributeName="Telfax")]
-        public int Telfax { get; set; } 
+        public string Telfax { get; set; } 
         [XmlAttribute(AttributeName="Email")]
         public string Email { get; set; } 
         [XmlAttribute(AttributeName="Notas")]

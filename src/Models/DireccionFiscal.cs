@@ -12,11 +12,10 @@ namespace SendEmailDelay.Models
         [XmlAttribute(AttributeName="NombreCiudad")]
         public string NombreCiudad { get; set; } 
         /// <summary>
-        /// Integer, unlike CodigoPostal in Direccion: leading zeros are dropped and non-numeric
-        /// postcodes fail.
+        /// Text, as CodigoPostal in Direccion, so leading zeros are kept.
         /// </summary>
         [XmlAttribute(AttributeName="CodigoPostal")]
-        public int CodigoPostal { get; set; } 
+        public string CodigoPostal { get; set; } 
         [XmlAttribute(AttributeName="NombreDepartamento")]
         public string NombreDepartamento { get; set; } 
         /// <summary>

@@ -11,10 +11,10 @@ namespace SendEmailDelay.Models
         [XmlAttribute(AttributeName="Numero")]
         public string Numero { get; set; } 
         /// <summary>
-        /// Integer attribute: leading zeros are lost, and values above Int32 fail.
+        /// Long, as in Cliente, so ten-digit identifiers fit.
         /// </summary>
         [XmlAttribute(AttributeName="NumeroIdentificacion")]
-        public int NumeroIdentificacion { get; set; } 
+        public long NumeroIdentificacion { get; set; } 
         [XmlAttribute(AttributeName="Codigo")]
         public string Codigo { get; set; } 
         [XmlAttribute(AttributeName="NumeroAutorizacion")]

@@ -23,11 +23,10 @@ namespace SendEmailDelay.Models
         [XmlAttribute(AttributeName="TipoDocumento")]
         public int TipoDocumento { get; set; } 
         /// <summary>
-        /// Date held as an integer, so only digit-only text parses. Any separator such as "-" fails
-        /// deserialization.
+        /// Date kept as text, as in Cabecera, so it is read in whatever form it is written.
         /// </summary>
         [XmlAttribute(AttributeName="Fecha")]
-        public int Fecha { get; set; } 
+        public string Fecha { get; set; } 
         [XmlAttribute(AttributeName="UrlAdjunto")]
         public string UrlAdjunto { get; set; } 
         /// <summary>

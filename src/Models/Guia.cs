@@ -206,7 +206,7 @@ namespace SendEmailDelay.Models
             {
 
                 BDAcceso bd = new BDAcceso();
-                SqlConnection conn = bd.GetConnectionPVentas();
+                using SqlConnection conn = bd.GetConnectionPVentas();
 
 
 
@@ -226,8 +226,8 @@ namespace SendEmailDelay.Models
                 cmd.Parameters.Add(param);
 
                 param = new SqlParameter("@CONSECUTIVODIAN", SqlDbType.BigInt);
-                // A null CONSECUTIVODIAN is assigned as a CLR null, not DBNull.Value.
-                param.Value = CONSECUTIVODIAN;
+                // A null CONSECUTIVODIAN is sent as DBNull.Value; a CLR null would not be sent.
+                param.Value = (object)CONSECUTIVODIAN ?? DBNull.Value;
                 cmd.Parameters.Add(param);
 
                 
@@ -241,11 +241,11 @@ namespace SendEmailDelay.Models
                 cmd.Parameters.Add(param);
 
                 param = new SqlParameter("@FECINICIALRESOL", SqlDbType.Date);
-                param.Value = FECINICIALRESOL;
+                param.Value = (object)FECINICIALRESOL ?? DBNull.Value;
                 cmd.Parameters.Add(param);
 
                 param = new SqlParameter("@FECFINALRESOL", SqlDbType.Date);
-                param.Value = FECFINALRESOL;
+                param.Value = (object)FECFINALRESOL ?? DBNull.Value;
                 cmd.Parameters.Add(param);
 
                 param = new SqlParameter("@CUFE", SqlDbType.VarChar, 4000);
@@ -314,7 +314,7 @@ namespace SendEmailDelay.Models
             {
 
                 BDAcceso bd = new BDAcceso();
-                SqlConnection conn = bd.GetConnectionPVentas();
+                using SqlConnection conn = bd.GetConnectionPVentas();
 
 
 

@@ -39,6 +39,9 @@ namespace SendEmailDelay.Tests
             Assert.Equal("2025-03-14|10:30:00|900123456|Transportes Andinos", string.Join("|",
                 emision["fechaEmision"], emision["horaEmision"], emision["comprador"]["NumeroIdentificacion"], emision["comprador"]["RazonSocial"]));
             Assert.Equal(350000m, (decimal)emision["totales"]["General"]);
+            // Todos los totales van como importes, tambien Base.
+            var totales = System.Xml.Linq.XDocument.Load(Path.Combine(Carpeta, "1.xml")).Root.Element("Totales");
+            Assert.All(totales.Attributes(), a => decimal.Parse(a.Value, System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(respuesta.documentNumber, (string)emisiones[1]["documentNumber"]);
 
             var guias = Entorno.Consultar("SELECT congui, emitida, cufe, numfac, qr FROM guia ORDER BY congui");
