@@ -206,8 +206,8 @@ namespace SendEmailDelay
                                     date = DateTime.Now.ToString("yyyy-MM-dd"),
                                     customer = new Siigo.Customer
                                     {
-                                        person_type = "Person",
-                                        id_type = "13",
+                                        person_type = row["ID_IDENTIFICACION"].ToString() == "31" ? "Company" : "Person",
+                                        id_type = row["ID_IDENTIFICACION"].ToString(),
                                         identification = identificacionRecibe[0],
                                         branch_office = "0",
                                         name = new []
@@ -274,7 +274,7 @@ namespace SendEmailDelay
 
 
                                 // Set up the HTTP client
-                                HttpClient client = new System.Net.Http.HttpClient();
+                                using HttpClient client = new System.Net.Http.HttpClient();
                                 client.BaseAddress = new System.Uri(url);
                                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                                 client.DefaultRequestHeaders.Add("Authorization", $"Bearer {tokenAutorizacion.access_token}");
@@ -304,8 +304,9 @@ namespace SendEmailDelay
                                     InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<InvoiceResponse>(readTask.Result.ToString());
                                     // Up to four update attempts. A success sets _retry to 0 and
                                     // the decrement then makes it -1, which ends the loop. Four
-                                    // failures count 4→3→2→1→0 and stop after the fourth call,
-                                    // without flagging an inconsistency for the row.
+                                    // failures count 4→3→2→1→0 and stop after the fourth call; the
+                                    // row is then logged and gets no PDF.
+                                    Tuple<bool, string> _UPDATEGUIAPENDIENTEFACTURAELECTRONICA;
                                     do
                                     {
                                         // These texts are set before each update call, so if the
@@ -316,7 +317,7 @@ namespace SendEmailDelay
                                         // Stores the invoice number returned by the service
                                         // against the guide's office, consecutive and document
                                         // type.
-                                        var _UPDATEGUIAPENDIENTEFACTURAELECTRONICA = Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, user, DateTime.Now, DateTime.Now, "", "", null, _o_gui, _o_con, tipoFactura, "", "");
+                                        _UPDATEGUIAPENDIENTEFACTURAELECTRONICA = Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, user, DateTime.Now, DateTime.Now, "", "", null, _o_gui, _o_con, tipoFactura, "", "");
                                         if (_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item1)
                                         {
                                             _retry = 0;
@@ -326,41 +327,49 @@ namespace SendEmailDelay
                                     while (_retry > 0);
 
                                 #endregion
-                                paso = 9;
-                                //Se toma el pedido para proceder con la generación del pdf
-                                _tableEncabezado = ds.Clone();
-                                _tableEncabezado.Clear();
-                                _tableEncabezado.Tables[0].ImportRow(row);
-                                paso = 10;
-                                // Item1 tells success. On success Item2 carries the PDF content
-                                // that is stored below; on failure it carries the error text that
-                                // is logged.
-                                var resultadoPDF = CrearPDF(_tableEncabezado.Tables[0], "FE");
-                                paso = 11;
-                                if (resultadoPDF.Item1)
+                                if (!_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item1)
                                 {
-                                    paso = 12;
-                                    descripcionInconsistencia = "Error al setear datos para ActualizarFacturaElectronicaRegistradaPdf";
-                                    titulo = "Error al consumir ws";
-                                    paso = 14;
-                                    descripcionInconsistencia = "Error al actualizar el campo PDF_PENDIENTE_ENVIAR Y BASE64";
-                                    // Stores the generated PDF content against the same guide keys
-                                    // used for the invoice number update.
-                                    var asd = UPDATEENVIOPDFFACTURAELECTRONICA(_o_gui, _o_con, tipoFactura, resultadoPDF.Item2);
-                                    if (!asd.Item1)
-                                    {
-                                        insertarInconsistencia = true;
-                                        descripcionInconsistencia = $"Revice la guia se generó el QR y CUFE pero no se actualizo el campo PDF_PENDIENTE_ENVIAR";
-                                        titulo = "Error al actualizar BD";
-                                    }
+                                    insertarInconsistencia = true;
+                                    descripcionInconsistencia = $"Revice la guia se generó la factura {invoiceResponse.number}, pero no se pudo actualizar en la Base de datos -- Error: {_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item2}";
+                                    titulo = "Factura Generada, pero no guardada en la BD";
                                 }
                                 else
                                 {
-                                    insertarInconsistencia = true;
-                                    descripcionInconsistencia = $"Revice la guia se presentó un error al crear el PDF -- {resultadoPDF.Item2}";
-                                    titulo = "Factura Generada, pero no se transmitio el PDF";
+                                    paso = 9;
+                                    //Se toma el pedido para proceder con la generación del pdf
+                                    _tableEncabezado = ds.Clone();
+                                    _tableEncabezado.Clear();
+                                    _tableEncabezado.Tables[0].ImportRow(row);
+                                    paso = 10;
+                                    // Item1 tells success. On success Item2 carries the PDF content
+                                    // that is stored below; on failure it carries the error text that
+                                    // is logged.
+                                    var resultadoPDF = CrearPDF(_tableEncabezado.Tables[0], "FE");
+                                    paso = 11;
+                                    if (resultadoPDF.Item1)
+                                    {
+                                        paso = 12;
+                                        descripcionInconsistencia = "Error al setear datos para ActualizarFacturaElectronicaRegistradaPdf";
+                                        titulo = "Error al consumir ws";
+                                        paso = 14;
+                                        descripcionInconsistencia = "Error al actualizar el campo PDF_PENDIENTE_ENVIAR Y BASE64";
+                                        // Stores the generated PDF content against the same guide keys
+                                        // used for the invoice number update.
+                                        var asd = UPDATEENVIOPDFFACTURAELECTRONICA(_o_gui, _o_con, tipoFactura, resultadoPDF.Item2);
+                                        if (!asd.Item1)
+                                        {
+                                            insertarInconsistencia = true;
+                                            descripcionInconsistencia = $"Revice la guia se generó el QR y CUFE pero no se actualizo el campo PDF_PENDIENTE_ENVIAR";
+                                            titulo = "Error al actualizar BD";
+                                        }
+                                    }
+                                    else
+                                    {
+                                        insertarInconsistencia = true;
+                                        descripcionInconsistencia = $"Revice la guia se presentó un error al crear el PDF -- {resultadoPDF.Item2}";
+                                        titulo = "Factura Generada, pero no se transmitio el PDF";
+                                    }
                                 }
-                                titulo = "Inconsistencia en servicio ResolucionDianPrefijoObtenerConsecutivo";
                                 }
                                 else
                                 {
@@ -466,8 +475,9 @@ namespace SendEmailDelay
                     return tokenAutorizacion;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                GrabarInconsistencia(version, "Error al obtener el token SIIGO: " + ex.Message, "Error", false, "", "", 0, "", "", "", "", "", "INVOIC", false);
                 tokenAutorizacion = new SiigoTokenResponse
                 {
                     access_token = "",
@@ -501,7 +511,7 @@ namespace SendEmailDelay
 
         /// <summary>
         /// Copies customers from the warehouse system (type 1) into cli_clientes, inserting only
-        /// the nits not already present. Any failure ends the sync in the catch.
+        /// the nits not already present. Any failure ends the sync in the catch, which logs it.
         /// </summary>
         private void WMSClientes_Click()
         {
@@ -515,12 +525,11 @@ namespace SendEmailDelay
                 RespuestaC _respuestaC = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaC>(json);
 
                 // The nits are written into the SQL text as a quoted IN list. An empty datos list
-                // produces "IN ()", which the server rejects, and the exception ends in the catch
-                // below.
+                // gives "IN (NULL)", which matches nothing.
                 List<string> quotedNits = _respuestaC.datos
                                                      .Select(cliente => $"'{cliente.nit}'")
                                                      .ToList();
-                string formattedNits = string.Join(",", quotedNits);
+                string formattedNits = string.Join(",", quotedNits.DefaultIfEmpty("NULL"));
 
                 BRIDEVEL.Componentes.BD.BDAcceso bDAccesos = new BDAcceso();
 
@@ -570,10 +579,10 @@ namespace SendEmailDelay
                                 using (SqlCommand insertCommand = new SqlCommand(insertQuery, connection))
                                 {
                                     insertCommand.Parameters.AddWithValue("@nit", clienteFaltante.nit);
-                                    insertCommand.Parameters.AddWithValue("@nombre_cliente", clienteFaltante.nombre_cliente);
-                                    insertCommand.Parameters.AddWithValue("@nombre_vendedor", clienteFaltante.nombre_vendedor);
-                                    insertCommand.Parameters.AddWithValue("@telefono", clienteFaltante.telefono);
-                                    insertCommand.Parameters.AddWithValue("@direccion", clienteFaltante.direccion);
+                                    insertCommand.Parameters.AddWithValue("@nombre_cliente", (object)clienteFaltante.nombre_cliente ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@nombre_vendedor", (object)clienteFaltante.nombre_vendedor ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@telefono", (object)clienteFaltante.telefono ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@direccion", (object)clienteFaltante.direccion ?? DBNull.Value);
                                     insertCommand.ExecuteNonQuery();
                                 }
                             }
@@ -583,7 +592,7 @@ namespace SendEmailDelay
             }
             catch (Exception ex)
             {
-
+                GrabarInconsistencia(version, "Error no controlado WMSClientes: " + ex.Message, "Error", false, "", "", 0, "", "", "", "", "", "", false);
             }
         }
 
@@ -605,7 +614,7 @@ namespace SendEmailDelay
                 List<string> quotedNits = _respuestaC.datos
                                                      .Select(cliente => $"'{cliente.nit}'")
                                                      .ToList();
-                string formattedNits = string.Join(",", quotedNits);
+                string formattedNits = string.Join(",", quotedNits.DefaultIfEmpty("NULL"));
 
                 BRIDEVEL.Componentes.BD.BDAcceso bDAccesos = new BDAcceso();
 
@@ -649,10 +658,10 @@ namespace SendEmailDelay
                                 using (SqlCommand insertCommand = new SqlCommand(insertQuery, connection))
                                 {
                                     insertCommand.Parameters.AddWithValue("@nit", clienteFaltante.nit);
-                                    insertCommand.Parameters.AddWithValue("@nombre_cliente", clienteFaltante.nombre_cliente);
-                                    insertCommand.Parameters.AddWithValue("@nombre_vendedor", clienteFaltante.nombre_vendedor);
-                                    insertCommand.Parameters.AddWithValue("@telefono", clienteFaltante.telefono);
-                                    insertCommand.Parameters.AddWithValue("@direccion", clienteFaltante.direccion);
+                                    insertCommand.Parameters.AddWithValue("@nombre_cliente", (object)clienteFaltante.nombre_cliente ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@nombre_vendedor", (object)clienteFaltante.nombre_vendedor ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@telefono", (object)clienteFaltante.telefono ?? DBNull.Value);
+                                    insertCommand.Parameters.AddWithValue("@direccion", (object)clienteFaltante.direccion ?? DBNull.Value);
                                     insertCommand.ExecuteNonQuery();
                                 }
                             }
@@ -662,7 +671,7 @@ namespace SendEmailDelay
             }
             catch (Exception ex)
             {
-
+                GrabarInconsistencia(version, "Error no controlado WMSProveedores: " + ex.Message, "Error", false, "", "", 0, "", "", "", "", "", "", false);
             }
         }
 
@@ -683,11 +692,11 @@ namespace SendEmailDelay
 
                 List<string> quotedNits = _respuestaC.datos.Select(producto => $"'{producto.nit}'").ToList();
                 List<string> quotedCodigos = _respuestaC.datos.Select(producto => $"'{producto.codigo}'").ToList();
-                string formattedNits = string.Join(",", quotedNits);
+                string formattedNits = string.Join(",", quotedNits.DefaultIfEmpty("NULL"));
                 // Product codes are bound as numbered parameters, so three codes give
-                // "@codigo0,@codigo1,@codigo2". SQL Server accepts at most 2100 parameters per
-                // command, which caps the codes one call can handle.
-                string formattedCodigos = string.Join(",", quotedCodigos.Select((codigo, i) => "@codigo" + i));
+                // "@codigo0,@codigo1,@codigo2", and none gives "NULL". SQL Server accepts at most
+                // 2100 parameters per command, which caps the codes one call can handle.
+                string formattedCodigos = string.Join(",", quotedCodigos.Select((codigo, i) => "@codigo" + i).DefaultIfEmpty("NULL"));
 
                 BRIDEVEL.Componentes.BD.BDAcceso bDAccesos = new BDAcceso();
 
@@ -759,7 +768,7 @@ namespace SendEmailDelay
                             using (SqlCommand insertCommand = new SqlCommand(insertQuery, connection))
                             {
                                 insertCommand.Parameters.AddWithValue("@codigo", productoFaltante.codigo);
-                                insertCommand.Parameters.AddWithValue("@descripcion", productoFaltante.descripcion);
+                                insertCommand.Parameters.AddWithValue("@descripcion", (object)productoFaltante.descripcion ?? DBNull.Value);
                                 // An empty supplier code is stored as NULL instead of an empty
                                 // string.
                                 insertCommand.Parameters.AddWithValue("@cod_en_prov", string.IsNullOrEmpty(productoFaltante.cod_en_prov) ? (object)DBNull.Value : productoFaltante.cod_en_prov);
@@ -805,7 +814,7 @@ namespace SendEmailDelay
             }
             catch (Exception ex)
             {
-
+                GrabarInconsistencia(version, "Error no controlado WMSProductos: " + ex.Message, "Error", false, "", "", 0, "", "", "", "", "", "", false);
             }
         }
         protected override void Dispose(bool disposing)

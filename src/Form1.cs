@@ -76,7 +76,7 @@ namespace SendEmailDelay
                 textBox1.Text += "\n\r FE_path_report: " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "reportes\\CrystalReport1.rpt");
 
                 // The warehouse sync runs in the fixed order customers, suppliers, products on
-                // every load. An error in one skips the ones after it and is only logged.
+                // every load. An error in one is logged by it, and the next still runs.
                 WMSClientes_Click(); WMSProveedores_Click(); WMSProductos_Click();
 
                 string[] argumentos = Environment.GetCommandLineArgs();

@@ -19,7 +19,7 @@ namespace SendEmailDelay.Services
         /// </summary>
         static public async Task<ResponseFolio> CrearRequest(string Token)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var queryString = string.Empty;
             var urlLogin = ConfigurationManager.AppSettings["urlFolio"];
             RequestFolio requestFolio = new RequestFolio();

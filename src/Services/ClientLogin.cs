@@ -19,7 +19,7 @@ namespace SendEmailDelay.Services
         /// </summary>
         public async static Task<ResponseLogin> CrearRequest()
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var queryString = HttpUtility.ParseQueryString(string.Empty);
             var urlLogin = ConfigurationManager.AppSettings["urlLogin"];
             var requestLogin = new RequestLogin()
@@ -39,12 +39,13 @@ namespace SendEmailDelay.Services
 
             // queryString is empty here, so the uri is just the configured login URL.
             var uri = urlLogin + queryString;
-            // The body is built by hand with single quotes, which Newtonsoft accepts but strict
-            // JSON parsers do not; a quote inside a value breaks it.
-            byte[] byteData = Encoding.UTF8.GetBytes("{" +
-                                                     "'u': '" + requestLogin.Username + "', " +
-                                                     "'p': '" + requestLogin.Password + "', " +
-                                                     "'t': '" + requestLogin.TenantId + "'}");
+            // The body {u, p, t} is serialized, so a quote inside a value stays part of it.
+            byte[] byteData = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
+            {
+                u = requestLogin.Username,
+                p = requestLogin.Password,
+                t = requestLogin.TenantId
+            }));
 
             using (var content = new ByteArrayContent(byteData))
             {
@@ -75,7 +76,7 @@ namespace SendEmailDelay.Services
             var tokenResponse = new SiigoTokenResponse();
             string token = string.Empty;
 
-            HttpClient htppCliente = new HttpClient
+            using HttpClient htppCliente = new HttpClient
             {
                 BaseAddress = new Uri(urlAPIToken)
             };

@@ -65,9 +65,9 @@ namespace SendEmailDelay.Services
                         TimeSpan ts = DateTime.Now - dtFechaRegistro;
                         int DiaCorte = int.Parse(item["DiaCorte"].ToString());
                         int DiaFactura = int.Parse(item["DiaFactura"].ToString());
-                        // This throws if DiaFactura is past the end of the current month. For
-                        // example, day 31 throws in April, and that aborts the whole batch.
-                        DateTime fechaFactura = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DiaFactura);
+                        // A billing or cut-off day past the end of its month falls on that month's
+                        // last day. For example, day 31 is 30 April.
+                        DateTime fechaFactura = new DateTime(DateTime.Now.Year, DateTime.Now.Month, Math.Min(DiaFactura, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)));
                         DateTime fechaCorte;
                         // When the billing day comes before the cut-off day, the cut-off is in the
                         // previous month. For example, with DiaFactura 5 and DiaCorte 25 on 5
@@ -76,17 +76,17 @@ namespace SendEmailDelay.Services
                         if (DiaFactura < DiaCorte)
                         {
                             fechaCorte = fechaFactura.AddMonths(-1);
-                            fechaCorte = new DateTime(fechaCorte.Year, fechaCorte.Month, DiaCorte);
+                            fechaCorte = new DateTime(fechaCorte.Year, fechaCorte.Month, Math.Min(DiaCorte, DateTime.DaysInMonth(fechaCorte.Year, fechaCorte.Month)));
                         }
                         else
-                            fechaCorte = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DiaCorte);
+                            fechaCorte = new DateTime(DateTime.Now.Year, DateTime.Now.Month, Math.Min(DiaCorte, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)));
 
 
                         // Credit waybills are only sent when today is the billing day and the
                         // waybill was registered on or before the cut-off. On any other day they
                         // are skipped and wait for a later run. The cut-off keeps the time of
                         // midnight, so a waybill registered later on the cut-off day is left out.
-                        if (DateTime.Now.Day == DiaFactura && dtFechaRegistro <= fechaCorte)
+                        if (DateTime.Now.Day == fechaFactura.Day && dtFechaRegistro <= fechaCorte)
                         {
                             // The filter puts CODCLI in without quotes, so it only works for
                             // numeric customer codes. A second waybill for the same customer is
@@ -103,10 +103,11 @@ namespace SendEmailDelay.Services
 
                                     // Only the charge fields that have a value are added to the
                                     // first row. Empty or "0" fields are skipped because
-                                    // decimal.Parse would throw on an empty string.
+                                    // decimal.Parse would throw on an empty string; an empty field
+                                    // of the first row counts as 0.
                                     if (!string.IsNullOrEmpty(item[campo].ToString()) && item[campo].ToString() != "0") //Verificar que el item tenga valor 
                                     {                            
-                                        dtsGuia.Tables[0].Select($"CODCLI = {item["CODCLI"]}")[0][campo] = decimal.Parse(dtr[0][campo].ToString()) + decimal.Parse(item[campo].ToString());
+                                        dtsGuia.Tables[0].Select($"CODCLI = {item["CODCLI"]}")[0][campo] = (string.IsNullOrEmpty(dtr[0][campo].ToString()) ? 0 : decimal.Parse(dtr[0][campo].ToString())) + decimal.Parse(item[campo].ToString());
                                     }
                                 }
 
@@ -334,10 +335,10 @@ namespace SendEmailDelay.Services
                             datosAdicionales.CampoAdicional = lstCampoAdicional;
                             extensiones.DatosAdicionales = datosAdicionales;
                             #endregion
-                            string ciudadCod = drGuia["ZIPCODCLI"].ToString();
-                            // ZIPCODCLI must have at least 5 characters. The first 2 give the
-                            // state code and the first 5 give the city code, and a shorter value
-                            // throws.
+                            // ZIPCODCLI is the 5-digit city code; one stored without its leading
+                            // zeros gets them back, so 5001 is 05001. The first 2 give the state
+                            // code and the first 5 give the city code.
+                            string ciudadCod = drGuia["ZIPCODCLI"].ToString().PadLeft(5, '0');
                             string stateCode = ciudadCod.Substring(0,2);
                             string cityCode = ciudadCod.Substring(0,5);
                             intPaso = 3;
@@ -350,8 +351,8 @@ namespace SendEmailDelay.Services
 
                                 customer = new Customer
                                 {
-                                        person_type = "Person",
-                                        id_type = "13",
+                                        person_type = tipoIdentificacion == 31 ? "Company" : "Person",
+                                        id_type = tipoIdentificacion.ToString(),
                                         identification = NumeroIdentificacion[0],
                                         branch_office = "0",
                                         name = new string[]
@@ -449,7 +450,7 @@ namespace SendEmailDelay.Services
                             inconsistencia.Mensaje = "Error al consumir el servicio SIIGO PostAsync invoice (" + strTipoDocumento + ")";
                             inconsistencia.TipoError = "Error al consumir ws";
 
-                            HttpClient htppCliente = new HttpClient
+                            using HttpClient htppCliente = new HttpClient
                             {
                                 BaseAddress = new Uri(urlEmision)
                             };
@@ -480,9 +481,9 @@ namespace SendEmailDelay.Services
                                 inconsistencia.TipoError = "Error al consumir ws";
 
                                 // The document is read back to get the CUFE from its stamp. The
-                                // create response does not give it. A failed GET returns null, and
-                                // then stamp throws.
-                                var responseEmisionGet = await GetInvoiceByID(invoiceResponse.id, Token); 
+                                // create response does not give it; when the GET fails, the create
+                                // response stands in and the invoice is stored without a CUFE.
+                                var responseEmisionGet = await GetInvoiceByID(invoiceResponse.id, Token) ?? invoiceResponse;
                                 if (responseEmisionGet.stamp.cufe == null)
                                 {
                                     inconsistencia.Mensaje = "Error en la generacion del CUFE, guia = " + strGuia + " ";
@@ -507,9 +508,9 @@ namespace SendEmailDelay.Services
                                 else
                                 {
                                     // The loop runs at most 4 attempts and stops after the first
-                                    // success. Related waybills are updated on every pass, and the
-                                    // last of those results replaces the result for the leading
-                                    // waybill.
+                                    // success of the leading waybill. The related waybills are
+                                    // updated once, after that success; a failed one is reported
+                                    // as the result.
                                     do
                                     {
                                         inconsistencia.Mensaje = "Error en UPDATEGUIAPENDIENTEFACTURAELECTRONICA, el servicio genero el QR y CUFE pero no se actualizo la guia en la BD";
@@ -520,13 +521,15 @@ namespace SendEmailDelay.Services
                                         if (respuestaUpdateBD.Item1)
                                         {
                                             reintentos = 0;
-                                        }
-                                        //hacer update a las guias relacionadas
-                                        foreach (DataRow item in dtrGuiasRelacionadas)
-                                        {
-                                            // Related waybills get the same number and CUFE but no
-                                            // public URL or id.
-                                            respuestaUpdateBD = Models.Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, "", DateTime.Now, DateTime.Now, responseEmisionGet.stamp.cufe, "", null, item["CODOFI"].ToString(), item["CONGUI"].ToString(), strTipoDocumento, "", "");
+                                            //hacer update a las guias relacionadas
+                                            foreach (DataRow item in dtrGuiasRelacionadas)
+                                            {
+                                                // Related waybills get the same number and CUFE but no
+                                                // public URL or id.
+                                                Tuple<bool, string> respuestaRelacionada = Models.Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, "", DateTime.Now, DateTime.Now, responseEmisionGet.stamp.cufe, "", null, item["CODOFI"].ToString(), item["CONGUI"].ToString(), strTipoDocumento, "", "");
+                                                if (!respuestaRelacionada.Item1)
+                                                    respuestaUpdateBD = respuestaRelacionada;
+                                            }
                                         }
 
                                         reintentos--;
@@ -584,7 +587,7 @@ namespace SendEmailDelay.Services
                 copy_to = copy
             };
 
-            HttpClient htppCliente = new HttpClient
+            using HttpClient htppCliente = new HttpClient
             {
                 BaseAddress = new Uri(urlEmision)
             };
@@ -609,7 +612,7 @@ namespace SendEmailDelay.Services
         public static async Task<SiigoResponse.InvoiceResponse> GetInvoiceByID(string id, string token)
         {
             string urlEmision = ConfigurationManager.AppSettings["urlSiigo"] + $"invoices/{id}";
-            HttpClient htppCliente = new HttpClient
+            using HttpClient htppCliente = new HttpClient
             {
                 BaseAddress = new Uri(urlEmision)
             };
@@ -667,8 +670,15 @@ namespace SendEmailDelay.Services
                             DataRow[] dtr = dtsGuia.Tables[0].Select($"CODCLI = {item["CODCLI"]}");
                             if (dtr.Count() == 1)
                             {
-                                // Only VALPAG is summed for credit notes. The individual charge
-                                // fields of grouped waybills are not merged.
+                                // As on the invoice path, the charge fields with a value and
+                                // VALPAG are added to the first row, so the items and the payment
+                                // carry the same total.
+                                foreach (DataRow drItem in Models.Guia.GetSiigoItemsPago(item["CODFORPAG"].ToString()).Tables[0].Rows)
+                                {
+                                    string campo = drItem["campo"].ToString();
+                                    if (!string.IsNullOrEmpty(item[campo].ToString()) && item[campo].ToString() != "0")
+                                        dtr[0][campo] = (string.IsNullOrEmpty(dtr[0][campo].ToString()) ? 0 : decimal.Parse(dtr[0][campo].ToString())) + decimal.Parse(item[campo].ToString());
+                                }
                                 dtsGuia.Tables[0].Select($"CODCLI = {item["CODCLI"]}")[0]["VALPAG"] = decimal.Parse(dtr[0]["VALPAG"].ToString()) + decimal.Parse(item["VALPAG"].ToString());
                                 item["GUIARELACIONADA"] = dtr[0]["CODOFI"] + dtr[0]["CONGUI"].ToString();
                             }
@@ -724,8 +734,7 @@ namespace SendEmailDelay.Services
 
                         int intFormaPago = 0;
                         // Code 1 maps to the configured credit payment id, and anything else maps
-                        // to cash. This value is not used below, because the payment always takes
-                        // the cash id.
+                        // to cash.
                         switch (int.Parse(drGuia["CODFORPAG"].ToString()))
                         {
                             case 1:
@@ -893,7 +902,7 @@ namespace SendEmailDelay.Services
                                 
                                 payments = new  Siigo.NC.Payment[]
                                 {
-                                    new  Siigo.NC.Payment { id = ConfigurationManager.AppSettings["Payment.ID.efectivo"], value = int.Parse(drGuia["VALPAG"].ToString()), due_date = DateTime.Now.ToString("yyyy-MM-dd") }
+                                    new  Siigo.NC.Payment { id = intFormaPago.ToString(), value = int.Parse(drGuia["VALPAG"].ToString()), due_date = DateTime.Now.ToString("yyyy-MM-dd") }
                                 },
                             };
                             creditNoteCreate = ic;
@@ -935,7 +944,7 @@ namespace SendEmailDelay.Services
                             inconsistencia.Mensaje = "Error al consumir el servicio de generacion de documento (" + strTipoDocumento + ")";
                             inconsistencia.TipoError = "Error al consumir ws";
 
-                            HttpClient htppCliente = new HttpClient
+                            using HttpClient htppCliente = new HttpClient
                             {
                                 BaseAddress = new Uri(urlEmision)
                             };
@@ -982,6 +991,13 @@ namespace SendEmailDelay.Services
                                         if (respuestaUpdateBD.Item1)
                                         {
                                             reintentos = 0;
+                                            // The grouped waybills are credited by this same note.
+                                            foreach (DataRow item in dtrGuiasRelacionadas)
+                                            {
+                                                Tuple<bool, string> respuestaRelacionada = Models.Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, notaCreditoResponse.number, 0, "", DateTime.Now, DateTime.Now, notaCreditoResponse.invoice_data.cufe, "", null, item["CODOFI"].ToString(), item["CONGUI"].ToString(), strTipoDocumento, "", "");
+                                                if (!respuestaRelacionada.Item1)
+                                                    respuestaUpdateBD = respuestaRelacionada;
+                                            }
                                         }
 
                                         reintentos--;
@@ -1022,6 +1038,11 @@ namespace SendEmailDelay.Services
                                     intPaso = 11;
                                     inconsistencia.Paso = intPaso;
                                 }
+                            }
+                            else
+                            {
+                                inconsistencia.TipoError = "Inconsistencia respuesta ws API. (" + Content.Result + ")";
+                                log.GrabarInconsistencia(inconsistencia);
                             }
                         }
                         else

@@ -24,8 +24,8 @@ namespace SendEmailDelay.SiigoResponse
         public Customer customer { get; set; }
         public int cost_center { get; set; }
         public int seller { get; set; }
-        public float total { get; set; }
-        public float balance { get; set; }
+        public decimal total { get; set; }
+        public decimal balance { get; set; }
         public Item[] items { get; set; }
         public Payment[] payments { get; set; }
 
@@ -73,12 +73,12 @@ namespace SendEmailDelay.SiigoResponse
     {
         public string id { get; set; }
         public string code { get; set; }
-        public float quantity { get; set; }
-        public float price { get; set; }
+        public decimal quantity { get; set; }
+        public decimal price { get; set; }
         public string description { get; set; }
 
         public Tax[] taxes { get; set; }
-        public float total { get; set; }
+        public decimal total { get; set; }
 
     }
 
@@ -88,7 +88,7 @@ namespace SendEmailDelay.SiigoResponse
     {
         public int id { get; set; }
         public string name { get; set; }
-        public float value { get; set; }
+        public decimal value { get; set; }
     }
 
     public class Tax
@@ -96,8 +96,8 @@ namespace SendEmailDelay.SiigoResponse
         public int id { get; set; }
         public string name { get; set; }
         public string type { get; set; }
-        public float percentage { get; set; }
-        public float value { get; set; }
+        public decimal percentage { get; set; }
+        public decimal value { get; set; }
     }
 
 }

@@ -23,18 +23,18 @@ namespace SendEmailDelay.SiigoResponseNC
         public string id { get; set; }
         public string code { get; set; }
         /// <summary>
-        /// Amounts arrive as float, so large totals or many decimals can lose precision.
+        /// Amounts are decimal, so peso totals keep every unit and cent.
         /// </summary>
-        public float quantity { get; set; }
-        public float price { get; set; }
+        public decimal quantity { get; set; }
+        public decimal price { get; set; }
         public string description { get; set; }
-        public float total { get; set; }
+        public decimal total { get; set; }
     }
 
     public class Payment
     {
         public int id { get; set; }
         public string name { get; set; }
-        public float value { get; set; }
+        public decimal value { get; set; }
     }
 }

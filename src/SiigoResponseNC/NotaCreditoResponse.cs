@@ -15,7 +15,7 @@ namespace SendEmailDelay.SiigoResponseNC
         public int reason { get; set; }
         public Customer customer { get; set; }
         public int seller { get; set; }
-        public float total { get; set; }
+        public decimal total { get; set; }
         public Item[] items { get; set; }
         public Payment[] payments { get; set; }
         public Metadata metadata { get; set; }

@@ -1,6 +1,6 @@
 // Stand-in for the Facture e-invoicing proxy (urlLogin, urlEmision, urlFolio in src/App.config), as
 // called by Services/ClientLogin.CrearRequest, ClientEmision and ClientFolio:
-//   POST /facture/login   {'u','p','t'} + X-Who        -> ResponseLogin (401 without token if wrong)
+//   POST /facture/login   {u, p, t} + X-Who            -> ResponseLogin (401 without token if wrong)
 //   POST /facture/emision Factura XML + X-Who + Bearer -> ResponseEmision
 //   GET  /facture/folio/PageIndex/{i}/PageSize/{n}     -> ResponseFolio with the ranges of rangosFolioFacture
 // Each emitted document is kept as <salida>/facture/<n>.xml (as received) plus a line in

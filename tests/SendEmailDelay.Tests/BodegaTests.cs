@@ -95,6 +95,18 @@ namespace SendEmailDelay.Tests
         }
 
         [Fact]
+        public void ErrorDeLaSincronizacionQuedaRegistrado()
+        {
+            Entorno.Sql("DELETE FROM env_logfacturaelectronica");
+            // La bodega responde con error (500) a sus propios datos dañados.
+            File.WriteAllText(Archivo, "{");
+
+            Sincronizar("WMSClientes_Click");
+
+            Assert.Contains("Error no controlado WMSClientes", (string)Entorno.Consultar("SELECT mensaje FROM env_logfacturaelectronica").Rows[0][0]);
+        }
+
+        [Fact]
         public void ProductoTomaElCodigoDelProveedorO1049()
         {
             Entorno.Sql("INSERT INTO cli_clientes (idecli, nombre_compania) VALUES ('900500600', 'Proveedor Uno')");

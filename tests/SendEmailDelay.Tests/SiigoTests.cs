@@ -62,11 +62,15 @@ namespace SendEmailDelay.Tests
         {
             Guia("001", "1001", "INVOIC", DateTime.Now.AddDays(-1), 10, 0, 1, 1, "900123456-7", "Transportes del Norte", 45000, 5000);
             Guia("001", "1002", "INVOIC", DateTime.Now.AddDays(-1), 11, 0, 1, 1, "800111222", "Comercial Andina SAS", 30000, 0);
+            // Codigo de ciudad guardado sin su cero inicial (05001, Medellin).
+            Entorno.Sql("UPDATE guia SET zipcodcli = '5001' WHERE congui = '1002'");
 
             await Form1.EmisionFacturaElectronicaSiigo();
 
             var facturas = Documentos("invoice");
             Assert.Equal(2, facturas.Count);
+            Assert.Equal("05|05001", string.Join(",", facturas.Select(f => f["recibido"]["customer"]["address"]["city"])
+                .Where(c => (string)c["city_code"] != "11001").Select(c => c["state_code"] + "|" + c["city_code"])));
             foreach (var (congui, identificacion, renglones) in new[] { ("1001", "900123456", "FLE=45000,MAN=5000"), ("1002", "800111222", "FLE=30000") })
             {
                 var factura = facturas.Single(f => (string)f["recibido"]["customer"]["identification"] == identificacion);
@@ -79,6 +83,8 @@ namespace SendEmailDelay.Tests
                 Assert.Equal((string)documento["public_url"], guia["qr"]);
                 Assert.Equal(renglones, Renglones(factura));
                 Assert.Equal("541", (string)factura["recibido"]["payments"][0]["id"]);
+                // Cliente con NIT (tipo 31): empresa.
+                Assert.Equal("Company|31", factura["recibido"]["customer"]["person_type"] + "|" + factura["recibido"]["customer"]["id_type"]);
             }
         }
 
@@ -96,6 +102,8 @@ namespace SendEmailDelay.Tests
             Guia("002", "2002", "INVOIC", DateTime.Today.AddDays(-3), 77, 30, Hoy, Hoy, "901000111-2", "Comercial Andina SAS", 10000, 5000);
             Guia("002", "2003", "INVOIC", DateTime.Now, 77, 30, Hoy, Hoy, "901000111-2", "Comercial Andina SAS", 7000, 0);
             Guia("004", "4001", "INVOIC", DateTime.Today.AddDays(-5), 88, 30, otroDia, otroDia, "830555444", "Ferreteria Central", 9000, 0);
+            // La primera guia del cliente no trae manejo; la segunda si.
+            Entorno.Sql("UPDATE guia SET valman = NULL WHERE congui = '2001'");
 
             await Form1.EmisionFacturaElectronicaSiigo();
 
@@ -111,6 +119,22 @@ namespace SendEmailDelay.Tests
             Assert.Equal((string)factura["documento"]["stamp"]["cufe"], relacionada["cufe"]);
             Assert.False((bool)Fila("002", "2003")["emitida"]);
             Assert.False((bool)Fila("004", "4001")["emitida"]);
+        }
+
+        /// <summary>
+        /// Un dia de corte despues del fin del mes anterior (31 tras un mes de 30) cae en su ultimo
+        /// dia: el cliente se factura y el lote sigue con las demas guias.
+        /// </summary>
+        [Fact]
+        public async Task CorteDespuesDelFinDeMesCaeEnSuUltimoDia()
+        {
+            Guia("005", "5001", "INVOIC", DateTime.Today.AddDays(-40), 55, 30, 31, Hoy, "860111222", "Cliente Fin De Mes", 8000, 0);
+            Guia("001", "1001", "INVOIC", DateTime.Now.AddDays(-1), 10, 0, 1, 1, "900123456-7", "Transportes del Norte", 45000, 5000);
+
+            await Form1.EmisionFacturaElectronicaSiigo();
+
+            Assert.True((bool)Fila("005", "5001")["emitida"]);
+            Assert.True((bool)Fila("001", "1001")["emitida"]);
         }
 
         /// <summary>
@@ -168,6 +192,33 @@ namespace SendEmailDelay.Tests
         }
 
         /// <summary>
+        /// Las notas de un cliente de credito vencidas van en una sola nota, con los cargos de todas
+        /// sus guias y la relacionada tambien acreditada; una nota rechazada se registra.
+        /// </summary>
+        [Fact]
+        public async Task NotasDeCreditoAgrupadasLlevanLosCargosDeTodasYRechazoSeRegistra()
+        {
+            foreach (string tipo in new[] { "INVOIC", "NC" })
+            {
+                Guia("002", "2001", tipo, DateTime.Today.AddDays(-5), 77, 1, Hoy, Hoy, "901000111-2", "Comercial Andina SAS", 20000, 0);
+                Guia("002", "2002", tipo, DateTime.Today.AddDays(-3), 77, 1, Hoy, Hoy, "901000111-2", "Comercial Andina SAS", 10000, 5000);
+            }
+            Guia("006", "6001", "NC", DateTime.Now.AddDays(-1), 14, 0, 1, 1, "800333444", "Cliente Sin Factura", 9000, 0);
+            await Form1.EmisionFacturaElectronicaSiigo();
+
+            await Form1.EmisionNotaCreditoSiigo();
+
+            var nota = Documentos("credit-note").Single();
+            Assert.Equal("FLE=30000,MAN=5000", Renglones(nota));
+            Assert.Equal(35000, (int)nota["recibido"]["payments"][0]["value"]);
+            var relacionada = Fila("002", "2002", "NC");
+            Assert.True((bool)relacionada["emitida"]);
+            Assert.Equal((string)nota["documento"]["number"], relacionada["consecutivodian"]);
+            Assert.False((bool)Fila("006", "6001", "NC")["emitida"]);
+            Assert.Contains("invoice", (string)Entorno.Consultar("SELECT clasificadorerror FROM env_logfacturaelectronica WHERE congui = '6001'").Rows[0][0]);
+        }
+
+        /// <summary>
         /// El proceso programado emite cada guia, guarda numero y PDF; la factura rechazada no
         /// recibe PDF y se registra con la respuesta del servicio.
         /// </summary>
@@ -191,6 +242,7 @@ namespace SendEmailDelay.Tests
                 Assert.Equal(total, (int)factura["recibido"]["payments"][0]["value"]);
                 Assert.True((bool)guia["pdf_pendiente_enviar"]);
                 Assert.NotEmpty((string)guia["pdfbase64"]);
+                Assert.Equal("Company|31", factura["recibido"]["customer"]["person_type"] + "|" + factura["recibido"]["customer"]["id_type"]);
             }
             var rechazada = Fila("003", "3001");
             Assert.False((bool)rechazada["emitida"]);
