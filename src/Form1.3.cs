@@ -937,11 +937,11 @@ namespace SendEmailDelay
             finally
             {
                 //cerrar conexiones de los servicios
-                if (servicioGeneracionCodigos.State == System.ServiceModel.CommunicationState.Faulted) servicioGeneracionCodigos.Abort(); else servicioGeneracionCodigos.Close();
+                CerrarCliente(servicioGeneracionCodigos);
                 // The service clients are closed whether the run ended normally or through an
                 // exception; a faulted one is aborted, since Close would throw.
-                if (servicioRangos.State == System.ServiceModel.CommunicationState.Faulted) servicioRangos.Abort(); else servicioRangos.Close();
-                if (servicioRepresentacion.State == System.ServiceModel.CommunicationState.Faulted) servicioRepresentacion.Abort(); else servicioRepresentacion.Close();
+                CerrarCliente(servicioRangos);
+                CerrarCliente(servicioRepresentacion);
                 //limpiar memoria las variables
                 servicioGeneracionCodigos = null;
                 requestGeneracionCodigos = null;

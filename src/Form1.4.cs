@@ -549,9 +549,9 @@ namespace SendEmailDelay
             {
                 // The clients are closed in finally, so their channels are released even when the
                 // batch query fails. A faulted channel is aborted, since Close would throw.
-                if (clientEnvioFE.State == System.ServiceModel.CommunicationState.Faulted) clientEnvioFE.Abort(); else clientEnvioFE.Close();
-                if (serviceRangosClient.State == System.ServiceModel.CommunicationState.Faulted) serviceRangosClient.Abort(); else serviceRangosClient.Close();
-                if (clienteEnvioFE.State == System.ServiceModel.CommunicationState.Faulted) clienteEnvioFE.Abort(); else clienteEnvioFE.Close();
+                CerrarCliente(clientEnvioFE);
+                CerrarCliente(serviceRangosClient);
+                CerrarCliente(clienteEnvioFE);
 
                 clientEnvioFE = null;
                 codigosGenerados = null;

@@ -713,9 +713,9 @@ namespace SendEmailDelay
             {
                 // The WCF clients are closed whether the run finished, timed out or failed; a
                 // faulted one is aborted, since Close would throw.
-                if (client.State == System.ServiceModel.CommunicationState.Faulted) client.Abort(); else client.Close();
-                if (rangos.State == System.ServiceModel.CommunicationState.Faulted) rangos.Abort(); else rangos.Close();
-                if (representaciongrafica.State == System.ServiceModel.CommunicationState.Faulted) representaciongrafica.Abort(); else representaciongrafica.Close();
+                CerrarCliente(client);
+                CerrarCliente(rangos);
+                CerrarCliente(representaciongrafica);
 
                 client = null;
                 codigosGenerados = null;

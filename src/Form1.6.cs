@@ -719,8 +719,8 @@ namespace SendEmailDelay
             finally
             {
                 /*nuevas conexiones web*/
-                if (wsObtenerRangoFacturacionElectronica.State == System.ServiceModel.CommunicationState.Faulted) wsObtenerRangoFacturacionElectronica.Abort(); else wsObtenerRangoFacturacionElectronica.Close();
-                if (wsObtenerRepresentaciongrafica.State == System.ServiceModel.CommunicationState.Faulted) wsObtenerRepresentaciongrafica.Abort(); else wsObtenerRepresentaciongrafica.Close();
+                CerrarCliente(wsObtenerRangoFacturacionElectronica);
+                CerrarCliente(wsObtenerRepresentaciongrafica);
 
                 /*destruimos las conexiones*/
                 respObtenerToken = null;

@@ -497,6 +497,15 @@ namespace SendEmailDelay
         }
 
         /// <summary>
+        /// Cierra un cliente de servicio; uno que quedo en estado Faulted se aborta, porque Close
+        /// lanzaria una excepcion.
+        /// </summary>
+        private static void CerrarCliente(System.ServiceModel.ICommunicationObject cliente)
+        {
+            if (cliente.State == System.ServiceModel.CommunicationState.Faulted) cliente.Abort(); else cliente.Close();
+        }
+
+        /// <summary>
         /// Genera el código QR
         /// </summary>
         /// <param name="content">texto a codificar</param>
