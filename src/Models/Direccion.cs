@@ -8,7 +8,7 @@ namespace SendEmailDelay.Models
     [XmlRoot(ElementName="Direccion")]
     public class Direccion {
         /// <summary>
-        /// A missing or empty code reads as 0. Leading zeros are lost, so "05001" reads as 5001.
+        /// A missing code reads as 0. Leading zeros are lost, so "05001" reads as 5001.
         /// </summary>
         [XmlAttribute(AttributeName="CodigoMunicipio")]
         public int CodigoMunicipio { get; set; } 

@@ -507,7 +507,7 @@ namespace SendEmailDelay.Models
     {
         /// <summary>
         /// Nit is long, so it accepts numbers up to 9223372036854775807, wider than the int
-        /// identification fields used elsewhere.
+        /// NumeroIdentificacion of Transportador.
         /// </summary>
         [XmlAttribute(AttributeName = "Nit")]
         public long Nit { get; set; }
