@@ -62,8 +62,7 @@ namespace SendEmailDelay.Models
                     smtp.Credentials = new System.Net.NetworkCredential(From, Password);
 
                     smtp.Port = ServerPort;
-                    var mailServer = System.Configuration.ConfigurationManager.AppSettings["mailServer"];
-                    smtp.Host = mailServer;
+                    smtp.Host = System.Configuration.ConfigurationManager.AppSettings["mailServer"];
                     smtp.EnableSsl = Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings["EnableSsl"]); // runtime encrypt the SMTP communications using SSL
 
                     try
@@ -149,8 +148,7 @@ namespace SendEmailDelay.Models
                 rpt.Close();
 
 
-                var _PDFDecode = ConfigurationManager.AppSettings["FE_path_pdf"] + dtPDF.Rows[0]["codofi"].ToString() + dtPDF.Rows[0]["congui"].ToString() + "_deco.pdf";
-                var base64 = Models.Utilidades.encodeFileToBase64Binary(nombreArchivo, "");
+                var base64 = encodeFileToBase64Binary(nombreArchivo, "");
 
 
                 return new Tuple<bool, string>(true, base64);
