@@ -132,7 +132,7 @@ $$;
 
 
 -- =============================================================================
--- 2. Expiry alerts (Form1.cs ComprobarCorreosVencimiento, Form1.2.cs)
+-- 2. Expiry alerts (Form1.cs ComprobarCorreosVencimiento, Form1.Vencimientos.cs)
 -- =============================================================================
 
 -- The transport company (get_TRP_EMPRESA: exactly one row is expected).
