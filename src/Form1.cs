@@ -423,7 +423,7 @@ namespace SendEmailDelay
                     {
                         string para = string.Empty;
                         string placaVehiculo = string.Empty;
-                        string CC = string.Empty;
+                        string tipoTercero = string.Empty;
                         string titulo = "Alerta servicio de transportes";
                         int id = 0;
                         int idTipoEnvio = 0;
@@ -432,7 +432,7 @@ namespace SendEmailDelay
                             para = string.Empty;
                             placaVehiculo = string.Empty;
                             id = 0;
-                            CC = string.Empty;
+                            tipoTercero = string.Empty;
                             idTipoEnvio = 0;
                             if (row["EMAIL"] != null && row["EMAIL"].ToString() != string.Empty)
                             {
@@ -449,7 +449,7 @@ namespace SendEmailDelay
                             }
                             if (row["TIPOTERCERO"] != null && row["TIPOTERCERO"].ToString() != string.Empty)
                             {
-                                CC = row["TIPOTERCERO"].ToString();
+                                tipoTercero = row["TIPOTERCERO"].ToString();
                             }
                             if (row["IDTIPOENVIO"] != null && row["IDTIPOENVIO"].ToString() != string.Empty)
                             {
@@ -458,15 +458,15 @@ namespace SendEmailDelay
 
                             // An alert needs a recipient address, a TIPOTERCERO value and a
                             // positive ID. Rows missing any of these are skipped silently.
-                            if (!string.IsNullOrEmpty(para) && !string.IsNullOrEmpty(CC) && id > 0)
+                            if (!string.IsNullOrEmpty(para) && !string.IsNullOrEmpty(tipoTercero) && id > 0)
                             {
                                 DataSet dtsregistroenviocorreos = getListaRegistroEnvioCorreos(id);
-                                Boolean Envios = false;
+                                Boolean limiteAlcanzado = false;
                                 if (dtsregistroenviocorreos != null)
                                 {
                                     int intNumEnvios;
                                     int intId = 0;
-                                    RegistroEnvioCorreos obj = new RegistroEnvioCorreos();
+                                    RegistroEnvioCorreos registro = new RegistroEnvioCorreos();
 
                                     if (dtsregistroenviocorreos.Tables[0].Rows.Count > 0)
                                     {
@@ -485,7 +485,7 @@ namespace SendEmailDelay
                                                 // NUMENVIOS = 2 lets it through.
                                                 if (intNumEnvios >= Cantidad)
                                                 {
-                                                    Envios = true;
+                                                    limiteAlcanzado = true;
                                                 }
                                                 // If several rows match, the ID of the last one is
                                                 // kept. If none match, intId stays 0 and Adicionar
@@ -497,14 +497,14 @@ namespace SendEmailDelay
                                         // Registers this send before the mail is built. NumEnvios
                                         // is always set to 1 here, and how the count grows is left
                                         // to Adicionar.
-                                        if (!Envios)
+                                        if (!limiteAlcanzado)
                                         {
-                                            obj.Id = intId;
-                                            obj.IdTercero = id;
-                                            obj.DiaAntes = true;
-                                            obj.NumEnvios = 1;
-                                            obj.IdTipoEnvioCorreo = idTipoEnvio;
-                                            obj.Adicionar();
+                                            registro.Id = intId;
+                                            registro.IdTercero = id;
+                                            registro.DiaAntes = true;
+                                            registro.NumEnvios = 1;
+                                            registro.IdTipoEnvioCorreo = idTipoEnvio;
+                                            registro.Adicionar();
                                         }
                                     }
                                     else
@@ -512,21 +512,22 @@ namespace SendEmailDelay
 
                                         // With no history for this third party, a first
                                         // registration is created without setting Id.
-                                        obj.IdTercero = id;
-                                        obj.DiaAntes = true;
-                                        obj.NumEnvios = 1;
-                                        obj.IdTipoEnvioCorreo = idTipoEnvio;
-                                        obj.Adicionar();
+                                        registro.IdTercero = id;
+                                        registro.DiaAntes = true;
+                                        registro.NumEnvios = 1;
+                                        registro.IdTipoEnvioCorreo = idTipoEnvio;
+                                        registro.Adicionar();
                                     }
                                 }
 
-                                // Envios is still false when the history query returned null. In
-                                // that case the mail goes out without anything being registered.
-                                if (!Envios)
+                                // limiteAlcanzado is still false when the history query returned
+                                // null. In that case the mail goes out without anything being
+                                // registered.
+                                if (!limiteAlcanzado)
                                 {
                                     mensaje = "";
 
-                                    PlantillaVencimientoLicencia(para, titulo, id,CC,placaVehiculo);
+                                    PlantillaVencimientoLicencia(para, titulo, id,tipoTercero,placaVehiculo);
 
 
 
