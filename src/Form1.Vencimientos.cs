@@ -26,7 +26,7 @@ namespace SendEmailDelay
             {
                 String strEmpresa = Empresa();
 
-                String strTerecero = string.Empty;
+                String strTercero = string.Empty;
                 String strMsgCorreo = string.Empty;
                 String strLicencia = string.Empty;
                 String strTarjetaOperacion = string.Empty;
@@ -62,7 +62,7 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["PLACA"] != null && dtslstTercero.Tables[0].Rows[0]["PLACA"].ToString() != string.Empty)
                             {
@@ -125,17 +125,17 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
 
                             // When NOMBRE is blank, the COMPANIA column is used as the greeting
                             // name instead. The operation card, licence and FUEC blocks don't have
                             // this fallback.
-                            if (strTerecero.Trim() == string.Empty)
+                            if (strTercero.Trim() == string.Empty)
                             {
                                 if (dtslstTercero.Tables[0].Rows[0]["COMPANIA"] != null && dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString() != string.Empty)
                                 {
-                                    strTerecero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
+                                    strTercero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
                                 }
                             }
 
@@ -185,7 +185,7 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["LICENCIA"] != null && dtslstTercero.Tables[0].Rows[0]["LICENCIA"].ToString() != string.Empty)
                             {
@@ -229,14 +229,14 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
 
-                            if (strTerecero.Trim() == string.Empty)
+                            if (strTercero.Trim() == string.Empty)
                             {
                                 if (dtslstTercero.Tables[0].Rows[0]["COMPANIA"] != null && dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString() != string.Empty)
                                 {
-                                    strTerecero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
+                                    strTercero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
                                 }
                             }
 
@@ -283,14 +283,14 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
 
-                            if (strTerecero.Trim() == string.Empty)
+                            if (strTercero.Trim() == string.Empty)
                             {
                                 if (dtslstTercero.Tables[0].Rows[0]["COMPANIA"] != null && dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString() != string.Empty)
                                 {
-                                    strTerecero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
+                                    strTercero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
                                 }
                             }
 
@@ -338,14 +338,14 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
 
-                            if (strTerecero.Trim() == string.Empty)
+                            if (strTercero.Trim() == string.Empty)
                             {
                                 if (dtslstTercero.Tables[0].Rows[0]["COMPANIA"] != null && dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString() != string.Empty)
                                 {
-                                    strTerecero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
+                                    strTercero = dtslstTercero.Tables[0].Rows[0]["COMPANIA"].ToString();
                                 }
                             }
 
@@ -393,7 +393,7 @@ namespace SendEmailDelay
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["NOMBRE"] != null && dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString() != string.Empty)
                             {
-                                strTerecero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
+                                strTercero = dtslstTercero.Tables[0].Rows[0]["NOMBRE"].ToString();
                             }
                             if (dtslstTercero.Tables[0].Rows[0]["PLACA"] != null && dtslstTercero.Tables[0].Rows[0]["PLACA"].ToString() != string.Empty)
                             {
@@ -458,7 +458,7 @@ namespace SendEmailDelay
                     "<tr bgcolor='#f3f3f3'>" +
                     "<td style='padding: 10px;'>" +
                     "<span style='margin: 0px 0px 18px; text-align: left; line-height: 32px; font-family: Arial,Helvetica;color: rgb(0, 0, 95); font-size: 25px; font-weight: normal;'>Se&ntilde;or(a)." +
-                    strTerecero + "." +
+                    strTercero + "." +
                     "</span>." +
                     "<br/>" +
                     "<span>" +
