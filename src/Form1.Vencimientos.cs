@@ -44,7 +44,7 @@ namespace SendEmailDelay
                 {
                     // Convert.ToInt32 throws a FormatException if strIdVehiculo is not numeric;
                     // the non-empty check before it only covers null and "".
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         // Only the first row of the result is used, even if the procedure returns
@@ -114,7 +114,7 @@ namespace SendEmailDelay
 
                 if (strTipoTercero == "VENCIMIENTOPROPIETARIOSOAT" && !string.IsNullOrEmpty(strIdVehiculo))
                 {
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         if (dtslstTercero.Tables[0].Rows.Count > 0)
@@ -218,7 +218,7 @@ namespace SendEmailDelay
                 }
                 if (strTipoTercero == "FECHAVENCTECNICOMECANICA" && !string.IsNullOrEmpty(strIdVehiculo))
                 {
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         if (dtslstTercero.Tables[0].Rows.Count > 0)
@@ -272,7 +272,7 @@ namespace SendEmailDelay
 
                 if (strTipoTercero == "FECHAVENPREVENTIVA" && !string.IsNullOrEmpty(strIdVehiculo))
                 {
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         if (dtslstTercero.Tables[0].Rows.Count > 0)
@@ -327,7 +327,7 @@ namespace SendEmailDelay
 
                 if (strTipoTercero == "FECHAVENRCC" && !string.IsNullOrEmpty(strIdVehiculo))
                 {
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         if (dtslstTercero.Tables[0].Rows.Count > 0)
@@ -382,7 +382,7 @@ namespace SendEmailDelay
 
                 if (strTipoTercero == "VENCIMIENTOFUEC" && !string.IsNullOrEmpty(strIdVehiculo))
                 {
-                    DataSet dtslstTercero = GetListaTerceroProptierarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
+                    DataSet dtslstTercero = GetListaTerceroPropietarioVencimiento(intIdTercero, Convert.ToInt32(strIdVehiculo));
                     if (dtslstTercero != null)
                     {
                         if (dtslstTercero.Tables[0].Rows.Count > 0)
@@ -695,10 +695,10 @@ namespace SendEmailDelay
         }
 
         /// <summary>
-        /// getListaTerceroProptierario
+        /// GetListaTerceroPropietarioVencimiento
         /// </summary>
         /// <returns></returns>
-        public DataSet GetListaTerceroProptierarioVencimiento(Int32 pIdTercero, Int32 pIdVehiculo)
+        public DataSet GetListaTerceroPropietarioVencimiento(Int32 pIdTercero, Int32 pIdVehiculo)
         {
             try
             {
