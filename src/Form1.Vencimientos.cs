@@ -635,10 +635,10 @@ namespace SendEmailDelay
                         return true;
                     }
 
-                    catch (System.Net.Mail.SmtpException oSystemNetMailSmtpException)
+                    catch (System.Net.Mail.SmtpException smtpEx)
                     {
-                        Console.WriteLine(oSystemNetMailSmtpException.Message);
-                        mensaje = oSystemNetMailSmtpException.Message;
+                        Console.WriteLine(smtpEx.Message);
+                        mensaje = smtpEx.Message;
                         return false;
                     }
                     finally
