@@ -621,11 +621,9 @@ namespace SendEmailDelay
                     mail.BodyEncoding = System.Text.Encoding.UTF8;
                     mail.IsBodyHtml = IsBodyHtml;
                     SmtpClient smtp = new SmtpClient();
-                    var password = ConfigurationManager.AppSettings["EmailPassWord"];
-                    smtp.Credentials = new NetworkCredential(email, password);
+                    smtp.Credentials = new NetworkCredential(email, ConfigurationManager.AppSettings["EmailPassWord"]);
                     smtp.Port = portemail;
-                    var mailServer = ConfigurationManager.AppSettings["mailServer"];
-                    smtp.Host = mailServer;
+                    smtp.Host = ConfigurationManager.AppSettings["mailServer"];
                     // A missing EnableSsl key converts to false.
                     smtp.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]);
 

@@ -238,7 +238,7 @@ namespace SendEmailDelay
                             Firebase objFirebase = new Firebase();
                             // The title shows the driver's current kilometres, and delivery is
                             // addressed by the driver's IDENTIFICATIONID.
-                            objFirebase.SendNotificationTo("Rango segun su KL: " + row["KLACTUAL"].ToString() + "", messagesNotification, "all", dtsConductor.Tables[0].Rows[0]["IDENTIFICATIONID"].ToString());
+                            objFirebase.SendNotificationTo("Rango segun su KL: " + row["KLACTUAL"].ToString(), messagesNotification, "all", dtsConductor.Tables[0].Rows[0]["IDENTIFICATIONID"].ToString());
 
 
                         }
