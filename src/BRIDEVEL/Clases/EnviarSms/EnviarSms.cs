@@ -13,14 +13,14 @@ namespace BRIDEVEL.Clases.EnviarSms
         /// </summary>
         public static string SendSms(string strNumber, string strText)
         {
-            var reqType = "username=" + ConfigurationManager.AppSettings["userMsjCel"];
+            var reqUser = "username=" + ConfigurationManager.AppSettings["userMsjCel"];
             var reqDetailsPass = "&password=" + ConfigurationManager.AppSettings["passwordMsjCel"];
             var reqDetailsNumber = "&to=" + Uri.EscapeDataString(strNumber);
             var reqBody = "&text=" + Uri.EscapeDataString(strText);
             var url = ConfigurationManager.AppSettings["urlMsjCel"];
             // The configured URL must already end where the query starts, because "username=" is
             // appended directly with no separator.
-            var reqBulk = url + reqType + reqDetailsPass + reqDetailsNumber + reqBody;
+            var reqBulk = url + reqUser + reqDetailsPass + reqDetailsNumber + reqBody;
             var wReq = (HttpWebRequest)WebRequest.Create(reqBulk);
             wReq.Method = "GET";
             wReq.ContentType = "application/json";
