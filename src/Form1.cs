@@ -194,7 +194,7 @@ namespace SendEmailDelay
             daEmail.Fill(dtsEmail, "ENV_EMAIL");
 
             // The form is closed only after every row has been handled. An exception from Fill or
-            // SendMail skips the Close.
+            // SendMail skips this Close; EjecutarProceso then closes the form in its finally.
             SendMail(dtsEmail);
 
 

@@ -29,7 +29,7 @@ namespace BRIDEVEL.Clases.EnviarSms
             try
             {
                 // GetResponse throws WebException for non-success status codes, so those end in
-                // the catch below rather than in a returned text.
+                // the catch below, which returns the failure text.
                 using (var response = wReq.GetResponse())
                     using (var dataStream = response.GetResponseStream())
                     {
