@@ -17,8 +17,8 @@
 --   * An OUTPUT parameter is an INOUT parameter of the same name. The result
 --     row then holds only the out values.
 --   * Procedures without a result set return void.
---   * Plain SQL from Form1.8.cs (WMS sync) runs against cli_clientes and
---     inv_producto.
+--   * Plain SQL from Form1.SiigoBodega.cs (WMS sync) runs against
+--     cli_clientes and inv_producto.
 --
 -- The script leaves an empty database and can be re-run: it drops everything
 -- it creates first. Load it with:  psql -v ON_ERROR_STOP=1 -f db/schema.sql
@@ -437,7 +437,7 @@ $$;
 
 
 -- =============================================================================
--- 4. Electronic invoicing (Form1.3-1.6, Form1.8, Models/Guia.cs, Models/Log.cs,
+-- 4. Electronic invoicing (Form1.3-1.6, Form1.SiigoBodega.cs, Models/Guia.cs, Models/Log.cs,
 --    Services/ClienteEmisionSiigo.cs)
 -- =============================================================================
 
@@ -764,7 +764,7 @@ $$;
 
 
 -- =============================================================================
--- 5. WMS sync (Form1.8.cs, plain SQL)
+-- 5. WMS sync (Form1.SiigoBodega.cs, plain SQL)
 -- =============================================================================
 
 -- Customers and suppliers. codcli is generated; idecli holds the nit as text
