@@ -162,21 +162,21 @@ namespace SendEmailDelay
                                 // LOPEZ" → "ANA" and "MARIA LOPEZ". A double space produces an
                                 // empty entry, so "ANA  LOPEZ" counts as three words and its
                                 // second part is " LOPEZ".
-                                string[] integersArray = row["NOMBRE_COMPANIAORI"].ToString().Split(' ');
-                                if (integersArray.Count() == 1)
+                                string[] partesNombre = row["NOMBRE_COMPANIAORI"].ToString().Split(' ');
+                                if (partesNombre.Count() == 1)
                                 {
                                     nombres[0] = row["NOMBRE_COMPANIAORI"].ToString();
                                     nombres[1] = row["NOMBRE_COMPANIAORI"].ToString();
                                 }
-                                else if (integersArray.Count() == 2)
+                                else if (partesNombre.Count() == 2)
                                 {
-                                    nombres[0] = integersArray[0];
-                                    nombres[1] = integersArray[1];
+                                    nombres[0] = partesNombre[0];
+                                    nombres[1] = partesNombre[1];
                                 }
                                 else
                                 {
-                                    nombres[0] = integersArray[0];
-                                    nombres[1] = row["NOMBRE_COMPANIAORI"].ToString().Substring(integersArray[0].Length + 1);
+                                    nombres[0] = partesNombre[0];
+                                    nombres[1] = row["NOMBRE_COMPANIAORI"].ToString().Substring(partesNombre[0].Length + 1);
                                 }
                             }
                             if (row["IDECLI"].ToString().Length < 3)
@@ -306,7 +306,7 @@ namespace SendEmailDelay
                                     // the decrement then makes it -1, which ends the loop. Four
                                     // failures count 4→3→2→1→0 and stop after the fourth call; the
                                     // row is then logged and gets no PDF.
-                                    Tuple<bool, string> _UPDATEGUIAPENDIENTEFACTURAELECTRONICA;
+                                    Tuple<bool, string> respuestaUpdateBD;
                                     do
                                     {
                                         // These texts are set before each update call, so if the
@@ -317,8 +317,8 @@ namespace SendEmailDelay
                                         // Stores the invoice number returned by the service
                                         // against the guide's office, consecutive and document
                                         // type.
-                                        _UPDATEGUIAPENDIENTEFACTURAELECTRONICA = Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, user, DateTime.Now, DateTime.Now, "", "", null, _o_gui, _o_con, tipoFactura, "", "");
-                                        if (_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item1)
+                                        respuestaUpdateBD = Guia.UPDATEGUIAPENDIENTEFACTURAELECTRONICA("111", 0, invoiceResponse.number, 0, user, DateTime.Now, DateTime.Now, "", "", null, _o_gui, _o_con, tipoFactura, "", "");
+                                        if (respuestaUpdateBD.Item1)
                                         {
                                             _retry = 0;
                                         }
@@ -327,10 +327,10 @@ namespace SendEmailDelay
                                     while (_retry > 0);
 
                                 #endregion
-                                if (!_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item1)
+                                if (!respuestaUpdateBD.Item1)
                                 {
                                     insertarInconsistencia = true;
-                                    descripcionInconsistencia = $"Revice la guia se generó la factura {invoiceResponse.number}, pero no se pudo actualizar en la Base de datos -- Error: {_UPDATEGUIAPENDIENTEFACTURAELECTRONICA.Item2}";
+                                    descripcionInconsistencia = $"Revice la guia se generó la factura {invoiceResponse.number}, pero no se pudo actualizar en la Base de datos -- Error: {respuestaUpdateBD.Item2}";
                                     titulo = "Factura Generada, pero no guardada en la BD";
                                 }
                                 else
@@ -355,8 +355,8 @@ namespace SendEmailDelay
                                         descripcionInconsistencia = "Error al actualizar el campo PDF_PENDIENTE_ENVIAR Y BASE64";
                                         // Stores the generated PDF content against the same guide keys
                                         // used for the invoice number update.
-                                        var asd = UPDATEENVIOPDFFACTURAELECTRONICA(_o_gui, _o_con, tipoFactura, resultadoPDF.Item2);
-                                        if (!asd.Item1)
+                                        var respPDF = UPDATEENVIOPDFFACTURAELECTRONICA(_o_gui, _o_con, tipoFactura, resultadoPDF.Item2);
+                                        if (!respPDF.Item1)
                                         {
                                             insertarInconsistencia = true;
                                             descripcionInconsistencia = $"Revice la guia se generó el QR y CUFE pero no se actualizo el campo PDF_PENDIENTE_ENVIAR";
@@ -459,11 +459,11 @@ namespace SendEmailDelay
             httpClient.BaseAddress = new Uri(urlAPIToken);
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-            string json_Request2 = JsonConvert.SerializeObject(getTokenRequest);
+            string json_Request = JsonConvert.SerializeObject(getTokenRequest);
             try
             {
                 // Send the request and get the response
-                Task<HttpResponseMessage> task = httpClient.PostAsync(urlAPIToken, new StringContent(json_Request2, Encoding.UTF8, "application/json"));
+                Task<HttpResponseMessage> task = httpClient.PostAsync(urlAPIToken, new StringContent(json_Request, Encoding.UTF8, "application/json"));
                 // Wait wraps any send failure in an AggregateException, which the catch below
                 // handles.
                 task.Wait();
@@ -515,11 +515,11 @@ namespace SendEmailDelay
         /// </summary>
         private void WMSClientes_Click()
         {
-            int idClienteTipo = 1; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
+            int tipoWMS = 1; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
 
             try
             {
-                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(idClienteTipo);
+                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(tipoWMS);
                 string json = _clientWMS.ObtenerDatosJSON();
 
                 RespuestaC _respuestaC = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaC>(json);
@@ -602,11 +602,11 @@ namespace SendEmailDelay
         /// </summary>
         private void WMSProveedores_Click()
         {
-            int idClienteTipo = 5;
+            int tipoWMS = 5;
 
             try
             {
-                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(idClienteTipo);
+                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(tipoWMS);
                 string json = _clientWMS.ObtenerDatosJSON();
 
                 RespuestaC _respuestaC = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaC>(json);
@@ -681,17 +681,17 @@ namespace SendEmailDelay
         /// </summary>
         private void WMSProductos_Click()
         {
-            int idClienteTipo = 2; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
+            int tipoWMS = 2; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
 
             try
             {
-                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(idClienteTipo);
+                BRIDEVEL.WSServices.Estrategias.Services.ClientWMS _clientWMS = new BRIDEVEL.WSServices.Estrategias.Services.ClientWMS(tipoWMS);
                 string json = _clientWMS.ObtenerDatosJSON();
 
-                RespuestaP _respuestaC = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaP>(json);
+                RespuestaP _respuestaP = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaP>(json);
 
-                List<string> quotedNits = _respuestaC.datos.Select(producto => $"'{producto.nit}'").ToList();
-                List<string> quotedCodigos = _respuestaC.datos.Select(producto => $"'{producto.codigo}'").ToList();
+                List<string> quotedNits = _respuestaP.datos.Select(producto => $"'{producto.nit}'").ToList();
+                List<string> quotedCodigos = _respuestaP.datos.Select(producto => $"'{producto.codigo}'").ToList();
                 string formattedNits = string.Join(",", quotedNits.DefaultIfEmpty("NULL"));
                 // Product codes are bound as numbered parameters, so three codes give
                 // "@codigo0,@codigo1,@codigo2", and none gives "NULL". SQL Server accepts at most
@@ -752,7 +752,7 @@ namespace SendEmailDelay
                     foreach (var codigo in codigosFaltantes)
                     {
                         string codigoSinComillas = codigo.Trim('\'');
-                        var productoFaltante = _respuestaC.datos.FirstOrDefault(c => c.codigo == codigoSinComillas);
+                        var productoFaltante = _respuestaP.datos.FirstOrDefault(c => c.codigo == codigoSinComillas);
                         // A product whose nit has no customer row gets 1049 as its CODCLIPROV.
                         // Suppliers are kept in cli_clientes by the supplier sync, which is where
                         // this lookup finds them.
@@ -792,7 +792,7 @@ namespace SendEmailDelay
                         // Products already in the database only get their supplier link refreshed.
                         // Name, price and cost are left as they are.
                         string codigoSinComillas = codigo.Trim('\'');
-                        var productoExistente = _respuestaC.datos.FirstOrDefault(c => c.codigo == codigoSinComillas);
+                        var productoExistente = _respuestaP.datos.FirstOrDefault(c => c.codigo == codigoSinComillas);
                         if (productoExistente != null)
                         {
                             // Obtener el codcli correspondiente al nit del producto
