@@ -75,10 +75,9 @@ namespace SendEmailDelay
                     string username = ConfigurationManager.AppSettings["usernameSiigo"];
                     string access_key = ConfigurationManager.AppSettings["access_keySiigo"];
                     string urlAPIToken = ConfigurationManager.AppSettings["urlAPITokenSiigo"];
-                    SiigoTokenResponse tokenAutorizacion = new SiigoTokenResponse();
                     // The token is requested once per run and shared by every row. If the request
                     // throws, access_token is empty and the Bearer header is still sent with it.
-                    tokenAutorizacion = GetSiigoToken(username, access_key, urlAPIToken);
+                    SiigoTokenResponse tokenAutorizacion = GetSiigoToken(username, access_key, urlAPIToken);
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         cantFacElectDesde++;
@@ -267,7 +266,6 @@ namespace SendEmailDelay
                                                     }
                                                 }
                                 };
-                                InvoiceCreate facturaCreate = requestBody;
 
                                 // Set up the API endpoint URL
                                 string url = ConfigurationManager.AppSettings["urlSiigo"] + "invoices";
@@ -281,8 +279,7 @@ namespace SendEmailDelay
                                 client.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
 
-                                string json_Request = JsonConvert.SerializeObject(facturaCreate);
-                                byte[] forLog = Encoding.UTF8.GetBytes(json_Request);
+                                string json_Request = JsonConvert.SerializeObject(requestBody);
 
                                 // Send the request and get the response
                                 Task<HttpResponseMessage> task = client.PostAsync(url, new StringContent(json_Request, Encoding.UTF8, "application/json"));
@@ -301,7 +298,7 @@ namespace SendEmailDelay
                                 // is logged with the service's answer.
                                 if (task.Result.IsSuccessStatusCode)
                                 {
-                                    InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<InvoiceResponse>(readTask.Result.ToString());
+                                    InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<InvoiceResponse>(readTask.Result);
                                     // Up to four update attempts. A success sets _retry to 0 and
                                     // the decrement then makes it -1, which ends the loop. Four
                                     // failures count 4→3→2→1→0 and stop after the fourth call; the
@@ -452,7 +449,6 @@ namespace SendEmailDelay
             };
 
             SiigoTokenResponse tokenAutorizacion = new SiigoTokenResponse();
-            string token = string.Empty;
 
             // Set up the HTTP client
             HttpClient httpClient = new HttpClient();
@@ -471,7 +467,7 @@ namespace SendEmailDelay
 
                 if (task.Result.IsSuccessStatusCode)
                 {
-                    tokenAutorizacion = JsonConvert.DeserializeObject<SiigoTokenResponse>(readTask.Result.ToString());
+                    tokenAutorizacion = JsonConvert.DeserializeObject<SiigoTokenResponse>(readTask.Result);
                     return tokenAutorizacion;
                 }
             }
@@ -505,8 +501,7 @@ namespace SendEmailDelay
         {
             SiigoTokenResponse responseLogin = await ClientLogin.GetSiigoTokenSiigo();
 
-            InvoiceResponse responseEmision = await ClienteEmisionSiigo.CrearRequestNC(responseLogin.access_token);
-            return responseEmision;
+            return await ClienteEmisionSiigo.CrearRequestNC(responseLogin.access_token);
         }
 
         /// <summary>
