@@ -510,7 +510,7 @@ namespace SendEmailDelay
         /// </summary>
         private void WMSClientes_Click()
         {
-            int tipoWMS = 1; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
+            int tipoWMS = 1; //(En el WMS 1=Cliente,2=Producto,5=Proveedor)
 
             try
             {
@@ -676,7 +676,7 @@ namespace SendEmailDelay
         /// </summary>
         private void WMSProductos_Click()
         {
-            int tipoWMS = 2; //(En el WMS 1=Cliente,2=Producto,3=Proveedor)
+            int tipoWMS = 2; //(En el WMS 1=Cliente,2=Producto,5=Proveedor)
 
             try
             {
