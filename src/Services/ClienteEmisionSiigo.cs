@@ -459,10 +459,10 @@ namespace SendEmailDelay.Services
                             htppCliente.DefaultRequestHeaders.Add("Authorization", "Bearer " + Token);
                             htppCliente.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
-                            var sb = JsonConvert.SerializeObject(invoiceCreate);
-                            var bt = Encoding.UTF8.GetBytes(sb);
+                            var jsonRequest = JsonConvert.SerializeObject(invoiceCreate);
+                            var bt = Encoding.UTF8.GetBytes(jsonRequest);
 
-                            var result = htppCliente.PostAsync(urlEmision, new StringContent(sb, Encoding.UTF8, "application/json"));
+                            var result = htppCliente.PostAsync(urlEmision, new StringContent(jsonRequest, Encoding.UTF8, "application/json"));
                             // Blocking on the task inside an async method keeps the calls in
                             // order, waybill by waybill.
                             result.Wait();
@@ -471,7 +471,7 @@ namespace SendEmailDelay.Services
                             if (result.Result.IsSuccessStatusCode)
                             {
                                 SiigoResponse.InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<SiigoResponse.InvoiceResponse>(Content.Result.ToString());
-                                string jsonRequest = Content.Result.ToString();
+                                string jsonResponse = Content.Result.ToString();
 
                                 DataSet dsRespuesta = new DataSet();
 
@@ -596,10 +596,10 @@ namespace SendEmailDelay.Services
             htppCliente.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
             htppCliente.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
-            var sb = JsonConvert.SerializeObject(sendEmail);
-            var bt = Encoding.UTF8.GetBytes(sb);
+            var jsonRequest = JsonConvert.SerializeObject(sendEmail);
+            var bt = Encoding.UTF8.GetBytes(jsonRequest);
 
-            var result = htppCliente.PostAsync(urlEmision, new StringContent(sb, Encoding.UTF8, "application/json"));
+            var result = htppCliente.PostAsync(urlEmision, new StringContent(jsonRequest, Encoding.UTF8, "application/json"));
             result.Wait();
             var Content = result.Result.Content.ReadAsStringAsync();
 
