@@ -33,8 +33,6 @@ namespace SendEmailDelay.Services
         /// </summary>
         public static async Task<SiigoResponse.InvoiceResponse> CrearRequest(string Token)
         {
-            HttpClient client = new HttpClient();
-            NameValueCollection strQueryString = HttpUtility.ParseQueryString(string.Empty); ;
             string urlEmision = ConfigurationManager.AppSettings["urlSiigo"] + "invoices";
             string strBody = string.Empty;
             string strTipoDocumento = string.Empty;
@@ -343,9 +341,7 @@ namespace SendEmailDelay.Services
                             string cityCode = ciudadCod.Substring(0,5);
                             intPaso = 3;
                             inconsistencia.Paso = intPaso;
-                            InvoiceCreate invoiceCreate;
-
-                            InvoiceCreate ic =  new InvoiceCreate
+                            InvoiceCreate invoiceCreate = new InvoiceCreate
                             {
                                 date = DateTime.Now.ToString("yyyy-MM-dd"),
 
@@ -399,7 +395,6 @@ namespace SendEmailDelay.Services
                                 observations = Observaciones,
                                 
                             };
-                            invoiceCreate = ic;
                             DataSet dtsMedioPago = Models.Guia.GetSiigoItemsPago(drGuia["CODFORPAG"].ToString());
                             int cantidad = 0;
                             foreach (DataRow drItem in dtsMedioPago.Tables[0].Rows)
@@ -460,7 +455,6 @@ namespace SendEmailDelay.Services
                             htppCliente.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
                             var jsonRequest = JsonConvert.SerializeObject(invoiceCreate);
-                            var bt = Encoding.UTF8.GetBytes(jsonRequest);
 
                             var result = htppCliente.PostAsync(urlEmision, new StringContent(jsonRequest, Encoding.UTF8, "application/json"));
                             // Blocking on the task inside an async method keeps the calls in
@@ -470,8 +464,8 @@ namespace SendEmailDelay.Services
 
                             if (result.Result.IsSuccessStatusCode)
                             {
-                                SiigoResponse.InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<SiigoResponse.InvoiceResponse>(Content.Result.ToString());
-                                string jsonResponse = Content.Result.ToString();
+                                SiigoResponse.InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<SiigoResponse.InvoiceResponse>(Content.Result);
+                                string jsonResponse = Content.Result;
 
                                 DataSet dsRespuesta = new DataSet();
 
@@ -597,7 +591,6 @@ namespace SendEmailDelay.Services
             htppCliente.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
             var jsonRequest = JsonConvert.SerializeObject(sendEmail);
-            var bt = Encoding.UTF8.GetBytes(jsonRequest);
 
             var result = htppCliente.PostAsync(urlEmision, new StringContent(jsonRequest, Encoding.UTF8, "application/json"));
             result.Wait();
@@ -627,7 +620,7 @@ namespace SendEmailDelay.Services
 
             if (result.Result.IsSuccessStatusCode)
             {
-                SiigoResponse.InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<SiigoResponse.InvoiceResponse>(Content.Result.ToString());
+                SiigoResponse.InvoiceResponse invoiceResponse = JsonConvert.DeserializeObject<SiigoResponse.InvoiceResponse>(Content.Result);
 
                 return invoiceResponse;
             }
@@ -637,8 +630,6 @@ namespace SendEmailDelay.Services
 
         public static async Task<SiigoResponse.InvoiceResponse> CrearRequestNC(string Token)
         {
-            HttpClient client = new HttpClient();
-            NameValueCollection strQueryString = HttpUtility.ParseQueryString(string.Empty); ;
             string urlEmision = ConfigurationManager.AppSettings["urlSiigo"] + "credit-notes";
 
             string strBody = string.Empty;
@@ -888,9 +879,7 @@ namespace SendEmailDelay.Services
                             datosAdicionales.CampoAdicional = lstCampoAdicional;
                             extensiones.DatosAdicionales = datosAdicionales;
                             #endregion
-                            Siigo.NC.CreditNoteCreate creditNoteCreate;
-
-                            Siigo.NC.CreditNoteCreate ic = new  Siigo.NC.CreditNoteCreate
+                            Siigo.NC.CreditNoteCreate creditNoteCreate = new  Siigo.NC.CreditNoteCreate
                             {
                                 document = new  Siigo.NC.Document
                                 {
@@ -905,7 +894,6 @@ namespace SendEmailDelay.Services
                                     new  Siigo.NC.Payment { id = intFormaPago.ToString(), value = int.Parse(drGuia["VALPAG"].ToString()), due_date = DateTime.Now.ToString("yyyy-MM-dd") }
                                 },
                             };
-                            creditNoteCreate = ic;
                             DataSet dtsMedioPago = Models.Guia.GetSiigoItemsPago(drGuia["CODFORPAG"].ToString());
                             int cantidad = 0;
                             foreach (DataRow drItem in dtsMedioPago.Tables[0].Rows)
@@ -954,7 +942,6 @@ namespace SendEmailDelay.Services
                             htppCliente.DefaultRequestHeaders.Add("Partner-Id", ConfigurationManager.AppSettings["Partner-Id"]);
 
                             var jsonRequest = JsonConvert.SerializeObject(creditNoteCreate);
-                            var bt = Encoding.UTF8.GetBytes(jsonRequest);
 
                             var result = htppCliente.PostAsync(urlEmision, new StringContent(jsonRequest, Encoding.UTF8, "application/json"));
                             result.Wait();
@@ -962,8 +949,8 @@ namespace SendEmailDelay.Services
 
                             if (result.Result.IsSuccessStatusCode)
                             {
-                                SendEmailDelay.SiigoResponseNC.NotaCreditoResponse notaCreditoResponse = JsonConvert.DeserializeObject<SendEmailDelay.SiigoResponseNC.NotaCreditoResponse>(Content.Result.ToString());
-                                string jsonResponse = Content.Result.ToString();
+                                SendEmailDelay.SiigoResponseNC.NotaCreditoResponse notaCreditoResponse = JsonConvert.DeserializeObject<SendEmailDelay.SiigoResponseNC.NotaCreditoResponse>(Content.Result);
+                                string jsonResponse = Content.Result;
 
                                 DataSet dsRespuesta = new DataSet();
 
