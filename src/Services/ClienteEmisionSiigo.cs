@@ -347,7 +347,7 @@ namespace SendEmailDelay.Services
 
                                 customer = new Customer
                                 {
-                                        person_type = tipoIdentificacion == 31 ? "Company" : "Person",
+                                        person_type = tipoIdentificacion == (int)Models.TipoIdentificacion.NIT ? "Company" : "Person",
                                         id_type = tipoIdentificacion.ToString(),
                                         identification = NumeroIdentificacion[0],
                                         branch_office = "0",
