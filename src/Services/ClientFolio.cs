@@ -21,7 +21,7 @@ namespace SendEmailDelay.Services
         {
             using HttpClient client = new HttpClient();
             var queryString = string.Empty;
-            var urlLogin = ConfigurationManager.AppSettings["urlFolio"];
+            var urlFolio = ConfigurationManager.AppSettings["urlFolio"];
             RequestFolio requestFolio = new RequestFolio();
             // Page index and size come from RequestFolio defaults, so this always fetches the same
             // page.
@@ -38,7 +38,7 @@ namespace SendEmailDelay.Services
             // The header value is "Bearer " plus the token; an empty token still sends "Bearer ".
             client.DefaultRequestHeaders.Add("Authorization", headerFolio.Autorizacion);
 
-            var uri = urlLogin + queryString;
+            var uri = urlFolio + queryString;
 
             HttpResponseMessage response = await client.GetAsync(uri);
 
