@@ -74,7 +74,6 @@ namespace SendEmailDelay.Services
             };
 
             var tokenResponse = new SiigoTokenResponse();
-            string token = string.Empty;
 
             using HttpClient htppCliente = new HttpClient
             {
