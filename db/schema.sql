@@ -437,7 +437,8 @@ $$;
 
 
 -- =============================================================================
--- 4. Electronic invoicing (Form1.3-1.6, Form1.SiigoBodega.cs, Models/Guia.cs, Models/Log.cs,
+-- 4. Electronic invoicing (Form1.FacturaElectronica.cs, Form1.FacturaElectronicaSoap.cs,
+--    Form1.NotaCredito.cs, Form1.NotaDebito.cs, Form1.SiigoBodega.cs, Models/Guia.cs, Models/Log.cs,
 --    Services/ClienteEmisionSiigo.cs)
 -- =============================================================================
 

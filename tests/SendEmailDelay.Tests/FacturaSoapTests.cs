@@ -6,7 +6,7 @@ using Xunit;
 namespace SendEmailDelay.Tests
 {
     /// <summary>
-    /// EnviarFacturaElectronica_SOAP (Form1.4): cada guia INVOIC pendiente toma consecutivo y
+    /// EnviarFacturaElectronica_SOAP (Form1.FacturaElectronicaSoap.cs): cada guia INVOIC pendiente toma consecutivo y
     /// resolucion de Rangos, CUFE y QR de GeneracionCodigosFE.GenerarCodigosDIAN, y registra su PDF
     /// con RepresentacionGrafica.ActualizarFacturaElectronicaRegistradaPdf.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace SendEmailDelay.Tests
 {
     /// <summary>
-    /// Notas credito (NC, Form1.5) y debito (ND, Form1.6): cada nota pendiente toma su numero de
+    /// Notas credito (NC, Form1.NotaCredito.cs) y debito (ND, Form1.NotaDebito.cs): cada nota pendiente toma su numero de
     /// Rangos.ObtenerRangoNotasContables (tipo 2 credito, 1 debito), se envia a /api/NotaCredito o
     /// /api/NotaDebito con la factura de su guia como BillId, y guarda numero, CUFE, QR y PDF.
     /// </summary>
