@@ -31,11 +31,11 @@ namespace SendEmailDelay
         {
             #region "variables"
             generacioncodigosfe.GeneracionCodigosFEClient servicioGeneracionCodigos = new generacioncodigosfe.GeneracionCodigosFEClient();
-            generacioncodigosfe.CodigosGenerados requestGeneracionCodigos = new generacioncodigosfe.CodigosGenerados();
+            generacioncodigosfe.CodigosGenerados codigosGenerados = new generacioncodigosfe.CodigosGenerados();
             generacioncodigosfe.RegistroFacturaNota requestCrearInteroperable = new generacioncodigosfe.RegistroFacturaNota();
 
             Rangos.RangosClient servicioRangos = new Rangos.RangosClient();
-            Rangos.ObtenerConsecutivoFE requestRangos = new Rangos.ObtenerConsecutivoFE();
+            Rangos.ObtenerConsecutivoFE respuestaRangos = new Rangos.ObtenerConsecutivoFE();
             Rangos.ListaResoluciones rangoNumeracion;
             Rangos.ListaResoluciones[] rangosNumeracion;
             representaciongrafica.RepresentacionGraficaClient servicioRepresentacion = new representaciongrafica.RepresentacionGraficaClient();
@@ -69,7 +69,7 @@ namespace SendEmailDelay
             string pQR = string.Empty;
             string dataJson = string.Empty;
 
-            bool porprobarGuias = false;
+            bool noProcesar = false;
 
             // The module ID from configuration is sent as IdModulo and as the model's ModuleId.
             short tipoOperacion = Convert.ToInt16(ConfigurationManager.AppSettings["IdModulo"]);
@@ -95,7 +95,7 @@ namespace SendEmailDelay
                     {
                         // Per-row state is reset here so values from the previous guide never
                         // reach this guide's inconsistency record.
-                        DataSet prueba = null;
+                        DataSet datosReproceso = null;
                         pnumeroresolucion = "";
                         pnumeroconsecutivo = "";
                         pCUFE = "";
@@ -126,14 +126,14 @@ namespace SendEmailDelay
                             // holds the step ("paso") it reached and the values it had saved. Only
                             // the first row of that record is read, so an empty reprocess table
                             // throws here and the row is logged by the per-row catch.
-                            porprobarGuias = Convert.ToBoolean(DataFE["noProcesar"]);
+                            noProcesar = Convert.ToBoolean(DataFE["noProcesar"]);
                             pasoReproceso = 0;
                             manejoTiempoExceso = false;
 
-                            if (porprobarGuias)
+                            if (noProcesar)
                             {
-                                prueba = GETGUIAREPROCESOFACTURAELECTRONICA(codofi, congui, tipoconsulta);
-                                pasoReproceso = Convert.ToInt32(prueba.Tables[0].Rows[0]["paso"]);
+                                datosReproceso = GETGUIAREPROCESOFACTURAELECTRONICA(codofi, congui, tipoconsulta);
+                                pasoReproceso = Convert.ToInt32(datosReproceso.Tables[0].Rows[0]["paso"]);
                             }
                             // Step 1 covers the local data checks. Later assignments to paso mark
                             // how far the row got before a failure.
@@ -269,20 +269,20 @@ namespace SendEmailDelay
                                 // steps 3 and 6 but still runs the update at step 8.
                                 if (pasoReproceso > paso)
                                 {
-                                    requestRangos.NumeroConsecutivo = Convert.ToInt64(prueba.Tables[0].Rows[0]["ConsecutivoDIAN"]);
-                                    requestRangos.NumeroResolucion = Convert.ToInt64(prueba.Tables[0].Rows[0]["Resolucion"]);
-                                    requestRangos.success = true;
+                                    respuestaRangos.NumeroConsecutivo = Convert.ToInt64(datosReproceso.Tables[0].Rows[0]["ConsecutivoDIAN"]);
+                                    respuestaRangos.NumeroResolucion = Convert.ToInt64(datosReproceso.Tables[0].Rows[0]["Resolucion"]);
+                                    respuestaRangos.success = true;
                                 }
                                 else
                                 {
-                                    requestRangos = servicioRangos.ObtenerConsecutivoFacturaElectronica(prefijo, countryId, subsidiaryId);
+                                    respuestaRangos = servicioRangos.ObtenerConsecutivoFacturaElectronica(prefijo, countryId, subsidiaryId);
                                 }
 
-                                pnumeroresolucion = requestRangos.NumeroResolucion.ToString();
-                                pnumeroconsecutivo = requestRangos.NumeroConsecutivo.ToString();
+                                pnumeroresolucion = respuestaRangos.NumeroResolucion.ToString();
+                                pnumeroconsecutivo = respuestaRangos.NumeroConsecutivo.ToString();
 
                                 //Determinar que obtuvo el consecutivo
-                                if (requestRangos.success && !string.IsNullOrWhiteSpace(requestRangos.NumeroResolucion.ToString()))
+                                if (respuestaRangos.success && !string.IsNullOrWhiteSpace(respuestaRangos.NumeroResolucion.ToString()))
                                 {
                                     // "1" records that a consecutive was assigned. Every
                                     // GrabarInconsistencia call passes this on as a bool, so later
@@ -321,8 +321,8 @@ namespace SendEmailDelay
                                         generacioncodigosfe.Resoluciones resolucionGeneracion = new generacioncodigosfe.Resoluciones();
 
                                         // A missing consecutive is sent as invoice number 0.
-                                        requestCrearInteroperable.NumeroFacturaNota = requestRangos.NumeroConsecutivo ?? 0;
-                                        resolucionGeneracion.NumeroResolucion = requestRangos.NumeroResolucion.ToString();
+                                        requestCrearInteroperable.NumeroFacturaNota = respuestaRangos.NumeroConsecutivo ?? 0;
+                                        resolucionGeneracion.NumeroResolucion = respuestaRangos.NumeroResolucion.ToString();
                                         // A null resolution start or end date falls back to a
                                         // fixed default date so the request can still be built.
                                         resolucionGeneracion.FechaInicioResolucion = rangoNumeracion.FechaResolucion ?? Convert.ToDateTime("2019-01-01");
@@ -345,8 +345,8 @@ namespace SendEmailDelay
                                         // runs without a second submission.
                                         if (pasoReproceso > paso)
                                         {
-                                            requestGeneracionCodigos.CUFE = Convert.ToString(prueba.Tables[0].Rows[0]["CUFE"]);
-                                            requestGeneracionCodigos.QR = Convert.ToString(prueba.Tables[0].Rows[0]["QR"]);
+                                            codigosGenerados.CUFE = Convert.ToString(datosReproceso.Tables[0].Rows[0]["CUFE"]);
+                                            codigosGenerados.QR = Convert.ToString(datosReproceso.Tables[0].Rows[0]["QR"]);
                                             statusCode = "0";
                                         }
                                         else
@@ -364,7 +364,7 @@ namespace SendEmailDelay
                                                 To = Convert.ToInt32(resolucionGeneracion.NumeroHasta),
                                                 TechnicalKey = resolucionGeneracion.ClaveTecnica,
                                                 IssueDate = Convert.ToDateTime(DataFE["DocumentDate"].ToString()),
-                                                BillId = Convert.ToInt32(requestRangos.NumeroConsecutivo),
+                                                BillId = Convert.ToInt32(respuestaRangos.NumeroConsecutivo),
                                                 IssuerId = ConfigurationManager.AppSettings["IssUerID"],
                                                 CountryId = countryId,
                                                 SubsidiaryId = subsidiaryId,
@@ -632,8 +632,8 @@ namespace SendEmailDelay
                                                     // checked. The status code and message decide below
                                                     // whether they are used.
                                                     ServiceResponse data = JsonConvert.DeserializeObject<ServiceResponse>(content.Result.ToString());
-                                                    requestGeneracionCodigos.CUFE = data.CUFE;
-                                                    requestGeneracionCodigos.QR = data.QR;
+                                                    codigosGenerados.CUFE = data.CUFE;
+                                                    codigosGenerados.QR = data.QR;
                                                     statusCode = Convert.ToString(data.CodeMessage);
                                                     // The API's message becomes the description. Both
                                                     // error branches below reuse it.
@@ -662,15 +662,15 @@ namespace SendEmailDelay
                                             // The message returned by the API is used as the
                                             // format string. Any {0} and {1} in it receive the
                                             // consecutive number and
-                                            // requestGeneracionCodigos.Mensaje.
-                                            DescripcionInconsistencia = string.Format(DescripcionInconsistencia, pnumeroconsecutivo, requestGeneracionCodigos.Mensaje);
+                                            // codigosGenerados.Mensaje.
+                                            DescripcionInconsistencia = string.Format(DescripcionInconsistencia, pnumeroconsecutivo, codigosGenerados.Mensaje);
                                             TipoImconsistencia = "Fecha vencida COD.400:";
                                             manejoTiempoExceso = true;
                                         }
                                         else if (Convert.ToInt16(statusCode) >= 300)
                                         {
                                             enviarInconsistencia = true;
-                                            DescripcionInconsistencia = string.Format(DescripcionInconsistencia, pnumeroconsecutivo, requestGeneracionCodigos.Mensaje);
+                                            DescripcionInconsistencia = string.Format(DescripcionInconsistencia, pnumeroconsecutivo, codigosGenerados.Mensaje);
                                             TipoImconsistencia = "Inconsistencia respuesta ws API";
                                         }
                                         else
@@ -679,13 +679,13 @@ namespace SendEmailDelay
                                             // An empty value means a consecutive was used without
                                             // valid codes, and that is recorded as an
                                             // inconsistency.
-                                            pCUFE = requestGeneracionCodigos.CUFE;
-                                            pQR = requestGeneracionCodigos.QR;
+                                            pCUFE = codigosGenerados.CUFE;
+                                            pQR = codigosGenerados.QR;
                                             //Determinar que GenerarCodigosDIAN sea correcto
                                             if (string.IsNullOrWhiteSpace(pQR) || string.IsNullOrWhiteSpace(pCUFE))
                                             {
                                                 enviarInconsistencia = true;
-                                                DescripcionInconsistencia = string.Format("Inconsistencia en servicio GenerarCodigosDIAN, el servicio genero el QR y CUFE vacios, pero se generó el consecutivo de factura No. {0}, Mensaje ws: {1}", pnumeroconsecutivo, requestGeneracionCodigos.Mensaje);
+                                                DescripcionInconsistencia = string.Format("Inconsistencia en servicio GenerarCodigosDIAN, el servicio genero el QR y CUFE vacios, pero se generó el consecutivo de factura No. {0}, Mensaje ws: {1}", pnumeroconsecutivo, codigosGenerados.Mensaje);
                                                 TipoImconsistencia = "Inconsistencia respuesta ws";
                                             }
                                             else
@@ -693,7 +693,7 @@ namespace SendEmailDelay
                                                 DataSet generarPDF = new DataSet();
                                                 paso = 7;
                                                 #region "Generar bitmap desde QR"
-                                                string textoJson = string.Empty;
+                                                string textoQR = string.Empty;
 
                                                 // The QR field holds Base64 of UTF-8 text. It is
                                                 // decoded, and the CUFE label is rewritten so the
@@ -701,12 +701,12 @@ namespace SendEmailDelay
                                                 // lookup for this CUFE. A value that is not valid
                                                 // Base64 throws FormatException, which is caught per
                                                 // row.
-                                                byte[] data = Convert.FromBase64String(requestGeneracionCodigos.QR);
-                                                textoJson = System.Text.Encoding.UTF8.GetString(data);
-                                                textoJson = textoJson.Replace("CUFE: ", "CUFE: https://catalogo-vpfe.dian.gov.co/document/FindDocument?documentKey=");
+                                                byte[] data = Convert.FromBase64String(codigosGenerados.QR);
+                                                textoQR = System.Text.Encoding.UTF8.GetString(data);
+                                                textoQR = textoQR.Replace("CUFE: ", "CUFE: https://catalogo-vpfe.dian.gov.co/document/FindDocument?documentKey=");
                                                 // Item1 reports success, Item2 carries the error
                                                 // text, and Item3 holds the bitmap.
-                                                Tuple<bool, string, System.Drawing.Bitmap> bitmap = GenerarQR(textoJson);
+                                                Tuple<bool, string, System.Drawing.Bitmap> bitmap = GenerarQR(textoQR);
 
                                                 if (bitmap.Item1)
                                                 {
@@ -759,9 +759,9 @@ namespace SendEmailDelay
                                                             // Saves the resolution, range, CUFE, QR text and QR
                                                             // image for the guide. On success, Item2 returns the
                                                             // value stored in PEDIDO1.
-                                                            respActualizarGuia = UPDATEGUIAPENDIENTEFACTURAELECTRONICA(resolucionGeneracion.NumeroResolucion, resolucionGeneracion.NumeroDesde, requestRangos.NumeroConsecutivo,
+                                                            respActualizarGuia = UPDATEGUIAPENDIENTEFACTURAELECTRONICA(resolucionGeneracion.NumeroResolucion, resolucionGeneracion.NumeroDesde, respuestaRangos.NumeroConsecutivo,
                                                                 rangoNumeracion.NumeroHastaOriginal, prefijo, rangoNumeracion.FechaVigenciaDesde, rangoNumeracion.FechaVigenciaHasta,
-                                                                requestGeneracionCodigos.CUFE, requestGeneracionCodigos.QR, imageByteData, codofi, congui, tipoconsulta, "");
+                                                                codigosGenerados.CUFE, codigosGenerados.QR, imageByteData, codofi, congui, tipoconsulta, "");
                                                             if (respActualizarGuia.Item1)
                                                             {
                                                                 intentoActualizarGuia = 0;
@@ -859,8 +859,8 @@ namespace SendEmailDelay
                                 {
                                     enviarInconsistencia = true;
                                     string valorMensaje = string.Format("Se presentó una inconsistencia al obtener el consecutivo, el servicio retorno el mensaje ''{0}'' y el numero ed resolución {1} ",
-                                        requestRangos.message,
-                                        !string.IsNullOrWhiteSpace(requestRangos.NumeroResolucion.ToString()) ? requestRangos.NumeroResolucion.ToString() : "Vacío");
+                                        respuestaRangos.message,
+                                        !string.IsNullOrWhiteSpace(respuestaRangos.NumeroResolucion.ToString()) ? respuestaRangos.NumeroResolucion.ToString() : "Vacío");
                                     DescripcionInconsistencia = valorMensaje;
                                     TipoImconsistencia = string.Format("Inconsistencia en servicio ResolucionDianPrefijoObtenerConsecutivo");
                                 }
@@ -944,10 +944,10 @@ namespace SendEmailDelay
                 CerrarCliente(servicioRepresentacion);
                 //limpiar memoria las variables
                 servicioGeneracionCodigos = null;
-                requestGeneracionCodigos = null;
+                codigosGenerados = null;
                 requestCrearInteroperable = null;
                 servicioRangos = null;
-                requestRangos = null;
+                respuestaRangos = null;
                 rangosNumeracion = null;
                 rangoNumeracion = null;
                 servicioRepresentacion = null;
