@@ -25,7 +25,7 @@ namespace SendEmailDelay
         /// </summary>
         private void EnviarFacturaElectronica_SOAP(bool cerrar)
         {
-            SendEmailDelay.generacioncodigosfe.GeneracionCodigosFEClient clientEnvioFE = new SendEmailDelay.generacioncodigosfe.GeneracionCodigosFEClient();
+            SendEmailDelay.generacioncodigosfe.GeneracionCodigosFEClient clienteGeneracionCodigos = new SendEmailDelay.generacioncodigosfe.GeneracionCodigosFEClient();
             SendEmailDelay.generacioncodigosfe.CodigosGenerados codigosGenerados = new generacioncodigosfe.CodigosGenerados();
             SendEmailDelay.generacioncodigosfe.RegistroFacturaNota registroFacturaNota = new generacioncodigosfe.RegistroFacturaNota();
             SendEmailDelay.Rangos.RangosClient serviceRangosClient = new SendEmailDelay.Rangos.RangosClient();
@@ -33,7 +33,7 @@ namespace SendEmailDelay
             SendEmailDelay.Rangos.ListaResoluciones[] ListaResoluciones;
             SendEmailDelay.Rangos.ListaResoluciones ListaResolucionesActiva;
 
-            SendEmailDelay.representaciongrafica.RepresentacionGraficaClient clienteEnvioFE = new SendEmailDelay.representaciongrafica.RepresentacionGraficaClient();
+            SendEmailDelay.representaciongrafica.RepresentacionGraficaClient clienteRepresentacion = new SendEmailDelay.representaciongrafica.RepresentacionGraficaClient();
             string prefijo = string.Empty;
             Int16 idPais, idFilial;
 
@@ -43,7 +43,7 @@ namespace SendEmailDelay
 
             //para controlar inconsistencias
             bool grabarInconsistencia = false;
-            Boolean hayCadena = false;
+            Boolean itemGratis = false;
             string informacion = string.Empty;
             string inconsistencia = string.Empty;
             Boolean obtenerConsecutivo = false;
@@ -95,7 +95,7 @@ namespace SendEmailDelay
                         grabarInconsistencia = false;
                         informacion = string.Empty;
                         inconsistencia = string.Empty;
-                        hayCadena = false;
+                        itemGratis = false;
                         obtenerConsecutivo = false;
 
                         //guia actual
@@ -156,7 +156,7 @@ namespace SendEmailDelay
                             prefijo = row["Prefix"].ToString();
                             idPais = Convert.ToInt16(row["CountryId"]);
                             idFilial = Convert.ToInt16(row["FilialId"]);
-                            hayCadena = Convert.ToBoolean(row["FreeItem"]);
+                            itemGratis = Convert.ToBoolean(row["FreeItem"]);
 
                             //se encabezado de nota o factura
                             registroFacturaNota.TipoFacturaNota = TipoFacturaNota;
@@ -193,7 +193,7 @@ namespace SendEmailDelay
                             item.IdItem = 1;
                             // The invoice always carries exactly one item, with quantity 1. That
                             // item's cost and unit value both equal the gross total.
-                            item.ItemGratis = hayCadena;
+                            item.ItemGratis = itemGratis;
                             item.Cantidad = 1;
                             item.CostoTotalItem = Convert.ToInt32(Convert.ToDouble(row["GrossAmount"].ToString()) * Convert.ToDouble(row["TASA"].ToString())); 
                             item.ValorUnitarioItem = Convert.ToInt32(Convert.ToDouble(row["GrossAmount"].ToString()) * Convert.ToDouble(row["TASA"].ToString())); 
@@ -291,7 +291,7 @@ namespace SendEmailDelay
                                     }
                                     else
                                     {
-                                        codigosGenerados = clientEnvioFE.GenerarCodigosDIAN(registroFacturaNota);
+                                        codigosGenerados = clienteGeneracionCodigos.GenerarCodigosDIAN(registroFacturaNota);
                                     }                                    
 
                                     //controlar error-----------------------------------------------------------------
@@ -319,14 +319,14 @@ namespace SendEmailDelay
                                         if (resultadoQR.Item1)
                                         {
                                             Bitmap bmQR = resultadoQR.Item3;
-                                            byte[] MyData = ImageToByteArray(bmQR);
+                                            byte[] imagenQR = ImageToByteArray(bmQR);
 
                                             //asignar datos para actualizar
-                                            row["QRCODE"] = MyData;
+                                            row["QRCODE"] = imagenQR;
                                             row["CUFE"] = CUFE_log;
                                             row["ConsecutivoDIAN"] = consecutivo_log;
                                             row["prefijopunto"] = prefijo;
-                                            row["QRCODE"] = MyData;
+                                            row["QRCODE"] = imagenQR;
                                             row["RESOLUCION"] = resolucion_log;
                                             row["NR_DESDE"] = ListaResolucionesActiva.NumeroDesde;
                                             row["NR_HASTAORI"] = ListaResolucionesActiva.NumeroHastaOriginal;
@@ -365,7 +365,7 @@ namespace SendEmailDelay
                                                                                                                     ListaResolucionesActiva.FechaVigenciaHasta,
                                                                                                                     codigosGenerados.CUFE,
                                                                                                                     codigosGenerados.QR,
-                                                                                                                    MyData,
+                                                                                                                    imagenQR,
                                                                                                                     CODOFI,
                                                                                                                     CONGUI,
                                                                                                                     TipoFacturaNota,
@@ -457,7 +457,7 @@ namespace SendEmailDelay
                                                     }
                                                     else
                                                     {
-                                                        resultFacRegis = clienteEnvioFE.ActualizarFacturaElectronicaRegistradaPdf(facturaRegistradaPDF);
+                                                        resultFacRegis = clienteRepresentacion.ActualizarFacturaElectronicaRegistradaPdf(facturaRegistradaPDF);
                                                     }
 
                                                     if (resultFacRegis)
@@ -549,18 +549,18 @@ namespace SendEmailDelay
             {
                 // The clients are closed in finally, so their channels are released even when the
                 // batch query fails. A faulted channel is aborted, since Close would throw.
-                CerrarCliente(clientEnvioFE);
+                CerrarCliente(clienteGeneracionCodigos);
                 CerrarCliente(serviceRangosClient);
-                CerrarCliente(clienteEnvioFE);
+                CerrarCliente(clienteRepresentacion);
 
-                clientEnvioFE = null;
+                clienteGeneracionCodigos = null;
                 codigosGenerados = null;
                 registroFacturaNota = null;
                 serviceRangosClient = null;
                 resolucion = null;
                 ListaResoluciones = null;
                 ListaResolucionesActiva = null;
-                clienteEnvioFE = null;
+                clienteRepresentacion = null;
             }
         }
     }
