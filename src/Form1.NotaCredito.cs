@@ -51,16 +51,16 @@ namespace SendEmailDelay
             Byte conceptofactura;
             Int16 idmodulo = Convert.ToInt16(System.Configuration.ConfigurationManager.AppSettings["IdModulo"]);
             bool inconsistencia = false;
-            bool guiaProcesada = false;
+            bool itemGratis = false;
             string msgInconsistencia = string.Empty;
             string respuestaService = string.Empty;
             string tipoInconsistencia = string.Empty;
             bool partialSucces = false;
-            bool paquete = false;
+            bool noProcesar = false;
             int paso1 = 0;
             int pasoReproceso = 0;
-            string nombreCC = string.Empty;
-            string concorte = string.Empty;
+            string codofi = string.Empty;
+            string congui = string.Empty;
             string factura = string.Empty;
             string CUFE_ = string.Empty;
             string QR_ = string.Empty;
@@ -111,31 +111,31 @@ namespace SendEmailDelay
                             msgInconsistencia = string.Empty;
                             tipoInconsistencia = string.Empty;
                             partialSucces = false;
-                            guiaProcesada = false;
+                            itemGratis = false;
                             pasoReproceso = 0;
                             fechaLimiteExcedida = false;
 
-                            nombreCC = rowTable["CODOFI"].ToString();
-                            concorte = rowTable["CONGUI"].ToString();
+                            codofi = rowTable["CODOFI"].ToString();
+                            congui = rowTable["CONGUI"].ToString();
 
                             //Proceso solo esta guia
-                            if (concorte == anteriorguia)
+                            if (congui == anteriorguia)
                             {
                                 //No proceso. Esta guia viene varias veces por los items
                                 continue;
                             }
                             else
                             {
-                                anteriorguia = concorte; //asigna CONGUI
+                                anteriorguia = congui; //asigna CONGUI
                             }
 
                             // Guides flagged noProcesar were partly processed before. The stored
                             // step is read back, and any step below it is skipped by reusing the
                             // saved note number, CUFE and QR instead of requesting new ones.
-                            paquete = Convert.ToBoolean(rowTable["noProcesar"]);
-                            if (paquete)
+                            noProcesar = Convert.ToBoolean(rowTable["noProcesar"]);
+                            if (noProcesar)
                             {
-                                reprocesarguia = GETGUIAREPROCESOFACTURAELECTRONICA(nombreCC, concorte, TipoFacturaNota);
+                                reprocesarguia = GETGUIAREPROCESOFACTURAELECTRONICA(codofi, congui, TipoFacturaNota);
                                 // An empty reprocess result throws here, and the guide is logged
                                 // by the catch below it.
                                 pasoReproceso = Convert.ToInt32(reprocesarguia.Tables[0].Rows[0]["paso"]);
@@ -165,7 +165,7 @@ namespace SendEmailDelay
                                 prefijo = rowTable["Prefix"].ToString();
                                 idpais = Convert.ToInt16(rowTable["CountryId"]);
                                 idfilial = Convert.ToInt16(rowTable["FilialId"]);
-                                guiaProcesada = Convert.ToBoolean(rowTable["FreeItem"]);
+                                itemGratis = Convert.ToBoolean(rowTable["FreeItem"]);
 
 
                                 //Armando Datos de Nota
@@ -203,7 +203,7 @@ namespace SendEmailDelay
                                 registroFactura.IdModulo = idmodulo;
 
                                 ItemNota.IdItem = 1;
-                                ItemNota.ItemGratis = guiaProcesada;
+                                ItemNota.ItemGratis = itemGratis;
                                 ItemNota.Cantidad = 1;
 
                                 ItemNota.CostoTotalItem = Convert.ToDecimal(Convert.ToInt32(Convert.ToDouble(rowTable["GrossAmount"].ToString()) * Convert.ToDouble(rowTable["TASA"].ToString())));
@@ -475,19 +475,19 @@ namespace SendEmailDelay
                                             }
                                         });
 
-                                        string URLprueba = System.Configuration.ConfigurationManager.AppSettings["urlAPI"];
+                                        string urlApi = System.Configuration.ConfigurationManager.AppSettings["urlAPI"];
                                         if (TipoFacturaNota == "ND") 
                                         { 
-                                            URLprueba = URLprueba + System.Configuration.ConfigurationManager.AppSettings["metodoAPIDebit"]; 
+                                            urlApi = urlApi + System.Configuration.ConfigurationManager.AppSettings["metodoAPIDebit"]; 
                                         }
                                         else 
                                         { 
-                                            URLprueba = URLprueba + System.Configuration.ConfigurationManager.AppSettings["metodoAPICredit"]; 
+                                            urlApi = urlApi + System.Configuration.ConfigurationManager.AppSettings["metodoAPICredit"]; 
                                         }
 
                                         // The full method URL serves both as BaseAddress and as
                                         // the POST target.
-                                        HttpClient httpClient = new HttpClient { BaseAddress = new Uri(URLprueba) };
+                                        HttpClient httpClient = new HttpClient { BaseAddress = new Uri(urlApi) };
 
 
                                         httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -501,13 +501,13 @@ namespace SendEmailDelay
                                             // The call blocks this thread until the response
                                             // arrives. Success is judged by CodeMessage in the
                                             // response body, not by the HTTP status code.
-                                            var response = httpClient.PostAsync(URLprueba, new StringContent(jsonStr, Encoding.UTF8, "application/json"));
+                                            var response = httpClient.PostAsync(urlApi, new StringContent(jsonStr, Encoding.UTF8, "application/json"));
                                             response.Wait();
 
                                             var resultSTR = response.Result.Content.ReadAsStringAsync();
                                             // The token is masked in this text because the text is
                                             // added to every inconsistency logged for the guide.
-                                            textoImpresion = URLprueba + "--User: fe -- AuthorizedToken: *** -- Request: " + jsonStr + "-- Response:" + resultSTR.Result.ToString();
+                                            textoImpresion = urlApi + "--User: fe -- AuthorizedToken: *** -- Request: " + jsonStr + "-- Response:" + resultSTR.Result.ToString();
                                             FacturacionElectronica_v2.Model.Bill.ServiceResponse ServResponse = new FacturacionElectronica_v2.Model.Bill.ServiceResponse();
                                             ServResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(resultSTR.Result.ToString());
                                             codigosGenerados.CUFE = ServResponse.CUFE;
@@ -629,7 +629,7 @@ namespace SendEmailDelay
                                                         // The PDF data returned by CrearPDF is saved
                                                         // together with the note number, CUFE, QR text and
                                                         // image.
-                                                        decision = UPDATEGUIAPENDIENTEFACTURAELECTRONICA("0", 0, rango.NUMERO_NOTA, 0, prefijo, DateTime.Now, DateTime.Now, codigosGenerados.CUFE, codigosGenerados.QR, img, nombreCC, concorte, TipoFacturaNota, decisionPDF.Item2);//parámetro que indica si es ND o NC 
+                                                        decision = UPDATEGUIAPENDIENTEFACTURAELECTRONICA("0", 0, rango.NUMERO_NOTA, 0, prefijo, DateTime.Now, DateTime.Now, codigosGenerados.CUFE, codigosGenerados.QR, img, codofi, congui, TipoFacturaNota, decisionPDF.Item2);//parámetro que indica si es ND o NC 
                                                         if (decision.Item1)
                                                         { intentossql = 0; }
                                                         intentossql = intentossql - 1;
@@ -678,7 +678,7 @@ namespace SendEmailDelay
                             // there is one.
                             if (inconsistencia)
                             {
-                                GrabarInconsistencia(version, msgInconsistencia + "--" + textoImpresion, tipoInconsistencia, partialSucces, nombreCC, concorte, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
+                                GrabarInconsistencia(version, msgInconsistencia + "--" + textoImpresion, tipoInconsistencia, partialSucces, codofi, congui, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
                             }
 
 
@@ -687,14 +687,14 @@ namespace SendEmailDelay
                         {
                             // Any exception inside a guide is logged with the step it reached, and
                             // the loop then continues with the next guide.
-                            GrabarInconsistencia(version, msgInconsistencia + " ---. Error no controlado: " + ex.Message + "----" + textoImpresion, "Error", partialSucces, nombreCC, concorte, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
+                            GrabarInconsistencia(version, msgInconsistencia + " ---. Error no controlado: " + ex.Message + "----" + textoImpresion, "Error", partialSucces, codofi, congui, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
                         }
                         contGuia = contGuia + 1;
                         // The processed count includes failed guides but not repeated item rows.
                         // The total in the message only counts rows of the first table.
                         if (DateTime.Compare(DateTime.Now, stopTime) > 0)
                         {
-                            GrabarInconsistencia(version, "Tiempo robot superado: se procesaron " + contGuia + " de un total de " + guias.Tables[0].Rows.Count.ToString() + ", última guia procesada " + concorte, "Info", false, "", "", 0, string.Empty, "", "", "", "", TipoFacturaNota, false);
+                            GrabarInconsistencia(version, "Tiempo robot superado: se procesaron " + contGuia + " de un total de " + guias.Tables[0].Rows.Count.ToString() + ", última guia procesada " + congui, "Info", false, "", "", 0, string.Empty, "", "", "", "", TipoFacturaNota, false);
                             // Returning here still runs the finally block, which closes the
                             // service clients and, if requested, the form.
                             return;
@@ -706,7 +706,7 @@ namespace SendEmailDelay
             {
                 // The outer catch covers failures outside the per-guide block, such as reading
                 // configuration or loading the pending guides, and ends the run.
-                GrabarInconsistencia(version, msgInconsistencia + " --- Error no controlado:- " + ex.Message + " -- " + (ex.InnerException != null ? ex.InnerException.Message : string.Empty), "Error", partialSucces, nombreCC, concorte, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
+                GrabarInconsistencia(version, msgInconsistencia + " --- Error no controlado:- " + ex.Message + " -- " + (ex.InnerException != null ? ex.InnerException.Message : string.Empty), "Error", partialSucces, codofi, congui, paso1, string.Empty, factura, prefijo, CUFE_, QR_, TipoFacturaNota, fechaLimiteExcedida);
             }
 
             finally
