@@ -47,8 +47,8 @@ namespace SendEmailDelay
             // These request and response objects are created once and reused for every row. Each
             // row overwrites their fields, so a value set for one guide stays in place until the
             // next guide sets it again.
-            generacioncodigosfe.CodigosGenerados respObtenerToken = new SendEmailDelay.generacioncodigosfe.CodigosGenerados();
-            generacioncodigosfe.RegistroFacturaNota respObtenerInfoGuiaCrearFactura = new SendEmailDelay.generacioncodigosfe.RegistroFacturaNota();
+            generacioncodigosfe.CodigosGenerados codigosGenerados = new SendEmailDelay.generacioncodigosfe.CodigosGenerados();
+            generacioncodigosfe.RegistroFacturaNota registroFacturaNota = new SendEmailDelay.generacioncodigosfe.RegistroFacturaNota();
             Rangos.RangosClient wsObtenerRangoFacturacionElectronica = new Rangos.RangosClient();
             Rangos.ListaRangoNotaContable[] respRangosFactElectronica;
             // In the reprocess path this same instance is changed in place. In the normal path it
@@ -96,7 +96,7 @@ namespace SendEmailDelay
                 int segsEjecucion = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["Nota_segundosejecucion"]);
                 // Deadline for the run. For example, a setting of 300 means processing stops after
                 // the first table that finishes more than five minutes after start.
-                DateTime fechaActual = DateTime.Now.AddSeconds(segsEjecucion);
+                DateTime fechaLimite = DateTime.Now.AddSeconds(segsEjecucion);
                 int countRegProc = 0;
 
                 // The note concept comes from configuration and depends on the note type. Anything
@@ -184,38 +184,38 @@ namespace SendEmailDelay
                                 regFreeItem = Convert.ToBoolean(dr["FreeItem"]);
 
                                 /*Encabezado de la factura*/
-                                respObtenerInfoGuiaCrearFactura.TipoFacturaNota = TipoFacturaNota;
-                                respObtenerInfoGuiaCrearFactura.IdentificacionAdquiriente = dr["ClientID"].ToString();
-                                respObtenerInfoGuiaCrearFactura.FechaFacturaNota = Convert.ToDateTime(dr["DocumentDate"].ToString());
-                                respObtenerInfoGuiaCrearFactura.DireccionSucursal = dr["SolutionCenterAddress"].ToString();
-                                respObtenerInfoGuiaCrearFactura.CiudadSucursal = dr["SolutionCenterCity"].ToString();
-                                respObtenerInfoGuiaCrearFactura.CodigoPostalSucursal = dr["SolutionCenterPostalCode"].ToString();
-                                respObtenerInfoGuiaCrearFactura.TipoPersonaAdquiriente = Convert.ToByte(dr["AcquirerIdentificationType"].ToString());
-                                respObtenerInfoGuiaCrearFactura.TipoIdentificacionAdquiriente = Convert.ToByte(dr["AcquirerDocumentIdentificationType"].ToString());
-                                respObtenerInfoGuiaCrearFactura.RegimenAdquiriente = Convert.ToByte(dr["AcquirerRegimen"].ToString());
-                                respObtenerInfoGuiaCrearFactura.NombresAdquiriente = dr["AcquirerName"].ToString();
-                                respObtenerInfoGuiaCrearFactura.ApellidosAdquiriente = dr["AcquirerSurName"].ToString();
-                                respObtenerInfoGuiaCrearFactura.DireccionAdquiriente = dr["AcquirerAddress"].ToString();
-                                respObtenerInfoGuiaCrearFactura.CodigoPostalAdquiriente = dr["AcquirerPostalCode"].ToString();
-                                respObtenerInfoGuiaCrearFactura.CorreoElectronicoAdquiriente = dr["AdquirerEmail"].ToString();
+                                registroFacturaNota.TipoFacturaNota = TipoFacturaNota;
+                                registroFacturaNota.IdentificacionAdquiriente = dr["ClientID"].ToString();
+                                registroFacturaNota.FechaFacturaNota = Convert.ToDateTime(dr["DocumentDate"].ToString());
+                                registroFacturaNota.DireccionSucursal = dr["SolutionCenterAddress"].ToString();
+                                registroFacturaNota.CiudadSucursal = dr["SolutionCenterCity"].ToString();
+                                registroFacturaNota.CodigoPostalSucursal = dr["SolutionCenterPostalCode"].ToString();
+                                registroFacturaNota.TipoPersonaAdquiriente = Convert.ToByte(dr["AcquirerIdentificationType"].ToString());
+                                registroFacturaNota.TipoIdentificacionAdquiriente = Convert.ToByte(dr["AcquirerDocumentIdentificationType"].ToString());
+                                registroFacturaNota.RegimenAdquiriente = Convert.ToByte(dr["AcquirerRegimen"].ToString());
+                                registroFacturaNota.NombresAdquiriente = dr["AcquirerName"].ToString();
+                                registroFacturaNota.ApellidosAdquiriente = dr["AcquirerSurName"].ToString();
+                                registroFacturaNota.DireccionAdquiriente = dr["AcquirerAddress"].ToString();
+                                registroFacturaNota.CodigoPostalAdquiriente = dr["AcquirerPostalCode"].ToString();
+                                registroFacturaNota.CorreoElectronicoAdquiriente = dr["AdquirerEmail"].ToString();
                                 // Amounts are the source value multiplied by the exchange rate,
                                 // then converted to whole units. Convert.ToInt32 rounds to the
                                 // nearest integer and sends exact halves to the even number. For
                                 // example, 10.3 × 3900.5 = 40175.15 becomes 40175. A product
                                 // outside the int range throws OverflowException, and the row
                                 // catch handles it.
-                                respObtenerInfoGuiaCrearFactura.TotalImporteBruto = Convert.ToInt32(Convert.ToDouble(dr["GrossAmount"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
+                                registroFacturaNota.TotalImporteBruto = Convert.ToInt32(Convert.ToDouble(dr["GrossAmount"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
                                 // Tax base and VAT are always 0 here, which matches the 0 percent
                                 // IVA entries in the API document.
-                                respObtenerInfoGuiaCrearFactura.TotalBaseImponible = 0;
-                                respObtenerInfoGuiaCrearFactura.ValorIVA = 0;
-                                respObtenerInfoGuiaCrearFactura.ValorTotalFacturaNota = Convert.ToInt32(Convert.ToDouble(dr["TotalValue"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
-                                respObtenerInfoGuiaCrearFactura.Prefijo = prefix;
-                                respObtenerInfoGuiaCrearFactura.IdPais = pais;
-                                respObtenerInfoGuiaCrearFactura.IdFilial = idFilial;
-                                respObtenerInfoGuiaCrearFactura.FacturaReferencia = dr["CONSECUTIVODIAN"].ToString();
-                                respObtenerInfoGuiaCrearFactura.ConceptoNota = conceptoNotaDebito;
-                                respObtenerInfoGuiaCrearFactura.IdModulo = idModulo;
+                                registroFacturaNota.TotalBaseImponible = 0;
+                                registroFacturaNota.ValorIVA = 0;
+                                registroFacturaNota.ValorTotalFacturaNota = Convert.ToInt32(Convert.ToDouble(dr["TotalValue"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
+                                registroFacturaNota.Prefijo = prefix;
+                                registroFacturaNota.IdPais = pais;
+                                registroFacturaNota.IdFilial = idFilial;
+                                registroFacturaNota.FacturaReferencia = dr["CONSECUTIVODIAN"].ToString();
+                                registroFacturaNota.ConceptoNota = conceptoNotaDebito;
+                                registroFacturaNota.IdModulo = idModulo;
 
                                 //detale de la facturación
                                 itemRegFacturaNota.IdItem = 1;
@@ -225,11 +225,11 @@ namespace SendEmailDelay
                                 itemRegFacturaNota.ValorUnitarioItem = Convert.ToInt32(Convert.ToDouble(dr["GrossAmount"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
                                 itemRegFacturaNota.ValorTotalItem = Convert.ToInt32(Convert.ToDouble(dr["TotalValue"].ToString()) * Convert.ToDouble(dr["TASA"].ToString()));
                                 items.Add(itemRegFacturaNota);
-                                respObtenerInfoGuiaCrearFactura.Items = items.ToArray();
+                                registroFacturaNota.Items = items.ToArray();
 
-                                respObtenerInfoGuiaCrearFactura.TipoEmpresaCliente = Convert.ToByte(dr["ElectronicInvoiceClientTypeId"].ToString());
-                                respObtenerInfoGuiaCrearFactura.IdEmpresaCliente = dr["ElectronicInvoiceClientId"].ToString();
-                                respObtenerInfoGuiaCrearFactura.LoginEmpleado = dr["EmploymentLogin"].ToString();
+                                registroFacturaNota.TipoEmpresaCliente = Convert.ToByte(dr["ElectronicInvoiceClientTypeId"].ToString());
+                                registroFacturaNota.IdEmpresaCliente = dr["ElectronicInvoiceClientId"].ToString();
+                                registroFacturaNota.LoginEmpleado = dr["EmploymentLogin"].ToString();
 
                                 // mensaje and codError are set before each remote call. If the
                                 // call throws, the row catch logs the text of the stage that
@@ -270,7 +270,7 @@ namespace SendEmailDelay
                                     generacioncodigosfe.Resoluciones estructuraResolucion = new generacioncodigosfe.Resoluciones();
 
                                     /*seteamos datos e info para generar facturalo gracias a la repuesta anterior*/
-                                    respObtenerInfoGuiaCrearFactura.NumeroFacturaNota = respObtenerRangosFactElectronica.NUMERO_NOTA;
+                                    registroFacturaNota.NumeroFacturaNota = respObtenerRangosFactElectronica.NUMERO_NOTA;
 
                                     mensaje = "Error en DownloadRequest";
                                     codError = "Error al consumir ws";
@@ -279,8 +279,8 @@ namespace SendEmailDelay
                                     //consumo del servicio de timbrado
                                     if (PasoReprosesar > CodigoProceso)
                                     {
-                                        respObtenerToken.CUFE = dsPasosError.Tables[0].Rows[0]["CUFE"].ToString();
-                                        respObtenerToken.QR = dsPasosError.Tables[0].Rows[0]["QR"].ToString();
+                                        codigosGenerados.CUFE = dsPasosError.Tables[0].Rows[0]["CUFE"].ToString();
+                                        codigosGenerados.QR = dsPasosError.Tables[0].Rows[0]["QR"].ToString();
                                         statusCode = "200";
                                     }
                                     else
@@ -537,8 +537,8 @@ namespace SendEmailDelay
                                             // The token is replaced by asterisks.
                                             requestAPI = URL + "--User: fe -- AuthorizedToken:***-- Request: " + jsonCrear + "-- Response:" + jsonRespuesta.Result.ToString();
                                             var objectResult = JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(jsonRespuesta.Result.ToString());
-                                            respObtenerToken.CUFE = objectResult.CUFE;
-                                            respObtenerToken.QR = objectResult.QR;
+                                            codigosGenerados.CUFE = objectResult.CUFE;
+                                            codigosGenerados.QR = objectResult.QR;
                                             // The numeric result code comes from the response
                                             // body, not from the HTTP status. It drives the
                                             // branching below.
@@ -566,27 +566,27 @@ namespace SendEmailDelay
                                         InconsistenciaAlConsultar = true;
                                         // The API message is used as a format string. {0} becomes
                                         // the note number and {1} becomes the stored message.
-                                        mensaje = string.Format(mensaje, respObtenerRangosFactElectronica.NUMERO_NOTA, respObtenerToken.Mensaje);
+                                        mensaje = string.Format(mensaje, respObtenerRangosFactElectronica.NUMERO_NOTA, codigosGenerados.Mensaje);
                                         codError = "Fecha vencida COD.400:";
                                         InconsistenciaAlCrear = true;
                                     }
                                     else if (Convert.ToInt16(statusCode) >= 300)// si es mayor a 300 se muestra error
                                     {
                                         InconsistenciaAlConsultar = true;
-                                        mensaje = string.Format(mensaje, respObtenerRangosFactElectronica.NUMERO_NOTA, respObtenerToken.Mensaje);
+                                        mensaje = string.Format(mensaje, respObtenerRangosFactElectronica.NUMERO_NOTA, codigosGenerados.Mensaje);
                                         codError = "Inconsistencia respuesta ws API";
                                     }
                                     else//si no hubo ningun error o de fecha se obtiene el cufe y QR para actualizar
                                     {
-                                        CUFE = respObtenerToken.CUFE;
-                                        QR = respObtenerToken.QR;
+                                        CUFE = codigosGenerados.CUFE;
+                                        QR = codigosGenerados.QR;
                                         // Even with a success code, an empty QR or CUFE stops the
                                         // row. The message records that the note number was
                                         // already consumed.
                                         if (string.IsNullOrWhiteSpace(QR) || string.IsNullOrWhiteSpace(CUFE))
                                         {
                                             InconsistenciaAlConsultar = true;
-                                            mensaje = string.Format("Inconsistencia en servicio DownloadRequest, el servicio genero el QR y CUFE vacios, pero se generó el consecutivo de factura No. {0}, mensaje devuelto: {1}", respObtenerRangosFactElectronica.NUMERO_NOTA, respObtenerToken.Mensaje);
+                                            mensaje = string.Format("Inconsistencia en servicio DownloadRequest, el servicio genero el QR y CUFE vacios, pero se generó el consecutivo de factura No. {0}, mensaje devuelto: {1}", respObtenerRangosFactElectronica.NUMERO_NOTA, codigosGenerados.Mensaje);
                                             codError = "Inconsistencia respuesta ws";
                                         }
                                         else
@@ -603,7 +603,7 @@ namespace SendEmailDelay
                                             // The API returns the QR content as Base64 of UTF-8
                                             // text. The decoded text is what gets encoded into the
                                             // bitmap.
-                                            byte[] data = Convert.FromBase64String(respObtenerToken.QR);
+                                            byte[] data = Convert.FromBase64String(codigosGenerados.QR);
                                             string decodedString = Encoding.UTF8.GetString(data);
                                             Tuple<bool, string, Bitmap> respObtenerQrBitmap = GenerarQR(decodedString);
                                             if (respObtenerQrBitmap.Item1)
@@ -645,7 +645,7 @@ namespace SendEmailDelay
                                                         // The stored values include the CUFE, the raw Base64
                                                         // QR, the QR image bytes and the PDF result, keyed
                                                         // by office and guide.
-                                                        respUpdate = UPDATEGUIAPENDIENTEFACTURAELECTRONICA("0", 0, respObtenerRangosFactElectronica.NUMERO_NOTA, 0, prefix, DateTime.Now, DateTime.Now, respObtenerToken.CUFE, respObtenerToken.QR, qrCode, CodigoOficina, CodigoGuiaElectronica, TipoFacturaNota, respPDF.Item2);
+                                                        respUpdate = UPDATEGUIAPENDIENTEFACTURAELECTRONICA("0", 0, respObtenerRangosFactElectronica.NUMERO_NOTA, 0, prefix, DateTime.Now, DateTime.Now, codigosGenerados.CUFE, codigosGenerados.QR, qrCode, CodigoOficina, CodigoGuiaElectronica, TipoFacturaNota, respPDF.Item2);
                                                         if (respUpdate.Item1) { intento = 0; }
                                                         intento--;
                                                     } while (intento > 0);
@@ -702,7 +702,7 @@ namespace SendEmailDelay
                     // Counts processed tables, not rows. The time check runs only after a whole
                     // table is done, so a run can overshoot the limit by the length of one table.
                     countRegProc++;
-                    if (DateTime.Compare(DateTime.Now, fechaActual) > 0)
+                    if (DateTime.Compare(DateTime.Now, fechaLimite) > 0)
                     {
                         // An informational entry records where the run stopped. Rows that were not
                         // reached stay pending for the next run.
@@ -723,8 +723,8 @@ namespace SendEmailDelay
                 CerrarCliente(wsObtenerRepresentaciongrafica);
 
                 /*destruimos las conexiones*/
-                respObtenerToken = null;
-                respObtenerInfoGuiaCrearFactura = null;
+                codigosGenerados = null;
+                registroFacturaNota = null;
                 wsObtenerRangoFacturacionElectronica = null;
                 wsObtenerRepresentaciongrafica = null;
                 // When cerrar is true, the form is closed once the pass ends, whatever the
