@@ -15,26 +15,24 @@ namespace SendEmailDelay
         /// <summary>
         /// Envia la facura electrónica al api
         /// </summary>
-        /// <param name="access_token">access_token si se necesita validacion</param>
-        /// <param name="response">parametros a enviar separados por (%)</param>
-        /// <param name="sb">objeto a enviar</param>
+        /// <param name="url">url del metodo del api</param>
+        /// <param name="token">token enviado en el encabezado AuthorizedToken</param>
+        /// <param name="json">objeto a enviar</param>
         /// <returns>respuesta objeto ServiceResponse</returns>
-        public async System.Threading.Tasks.Task<bool> apiPost(string access_token, string response, string sb)
+        public async System.Threading.Tasks.Task<bool> apiPost(string url, string token, string json)
         {
             try
             {
-                // The first argument is used as the endpoint URL, not as a token, and the second
-                // argument is sent as the AuthorizedToken header.
-                var htppCliente = new System.Net.Http.HttpClient { BaseAddress = new Uri(access_token) };
-                htppCliente.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+                var httpCliente = new System.Net.Http.HttpClient { BaseAddress = new Uri(url) };
+                httpCliente.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
                 // Throws if "userService" is missing from the configuration; the catch then turns
                 // that into a false result.
-                htppCliente.DefaultRequestHeaders.Add("User", ConfigurationManager.AppSettings["userService"].ToString());
+                httpCliente.DefaultRequestHeaders.Add("User", ConfigurationManager.AppSettings["userService"].ToString());
 
-                htppCliente.DefaultRequestHeaders.Add("AuthorizedToken", response);
-                var consu = htppCliente.PostAsync(access_token,
-                       new System.Net.Http.StringContent(sb, Encoding.UTF8, "application/json"));
+                httpCliente.DefaultRequestHeaders.Add("AuthorizedToken", token);
+                var consu = httpCliente.PostAsync(url,
+                       new System.Net.Http.StringContent(json, Encoding.UTF8, "application/json"));
                 // Blocks on the post even though the method is async; run from the UI thread the
                 // form stays frozen until the service answers.
                 consu.Wait();
@@ -619,8 +617,8 @@ namespace SendEmailDelay
         /// <returns></returns>
         private SendEmailDelay.ServiceAccess.RespuestaValidacionT AsignarToken()
         {
-            Fenrilor.ExternalService.EnlaceServiceAccess mds = new Fenrilor.ExternalService.EnlaceServiceAccess();
-            SendEmailDelay.ServiceAccess.RespuestaValidacionT objGeneracionTokenResponse = mds.AsignarToken();
+            Fenrilor.ExternalService.EnlaceServiceAccess enlaceServiceAccess = new Fenrilor.ExternalService.EnlaceServiceAccess();
+            SendEmailDelay.ServiceAccess.RespuestaValidacionT objGeneracionTokenResponse = enlaceServiceAccess.AsignarToken();
 
             return objGeneracionTokenResponse;
         }
