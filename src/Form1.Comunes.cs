@@ -39,7 +39,6 @@ namespace SendEmailDelay
 
                 var Content = consu.Result.Content.ReadAsStringAsync();
 
-                FacturacionElectronica_v2.Model.Bill.ServiceResponse MDL_ServResponse = new FacturacionElectronica_v2.Model.Bill.ServiceResponse();
                 // True only when the service accepted the invoice: a CodeMessage of 300 or more is
                 // a rejection, as in the invoice and note runs.
                 FacturacionElectronica_v2.Model.Bill.ServiceResponse myResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(Content.Result.ToString());
@@ -618,9 +617,7 @@ namespace SendEmailDelay
         private SendEmailDelay.ServiceAccess.RespuestaValidacionT AsignarToken()
         {
             Fenrilor.ExternalService.EnlaceServiceAccess enlaceServiceAccess = new Fenrilor.ExternalService.EnlaceServiceAccess();
-            SendEmailDelay.ServiceAccess.RespuestaValidacionT objGeneracionTokenResponse = enlaceServiceAccess.AsignarToken();
-
-            return objGeneracionTokenResponse;
+            return enlaceServiceAccess.AsignarToken();
         }
 
         /// <summary>
@@ -670,8 +667,7 @@ namespace SendEmailDelay
 
                 System.Net.WebRequest request = System.Net.WebRequest.Create(urlMsjCel);
                 request.Method = "POST";
-                var data = postData;
-                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(data);
+                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
                 // Set the ContentType property of the WebRequest.  
                 request.ContentType = "application/x-www-form-urlencoded";
                 // Set the ContentLength property of the WebRequest.  

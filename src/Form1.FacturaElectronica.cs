@@ -611,8 +611,6 @@ namespace SendEmailDelay
 
                                                 string json = JsonConvert.SerializeObject(model);
 
-                                                byte[] requestData = Encoding.UTF8.GetBytes(json);
-
                                                 try
                                                 {
                                                     // The call blocks until the response arrives. A
@@ -623,7 +621,6 @@ namespace SendEmailDelay
                                                     var response = client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json"));
                                                     response.Wait();
                                                     var content = response.Result.Content.ReadAsStringAsync();
-                                                    ServiceResponse responsee = new ServiceResponse();
                                                     // The request and response are kept in dataJson with
                                                     // the token masked. This text is attached to the
                                                     // inconsistency records.
@@ -711,8 +708,7 @@ namespace SendEmailDelay
                                                 if (bitmap.Item1)
                                                 {
 
-                                                    Bitmap _ImagenQR = bitmap.Item3;
-                                                    byte[] imageByteData = ImageToByteArray(_ImagenQR);
+                                                    byte[] imageByteData = ImageToByteArray(bitmap.Item3);
 
 
                                                     // The generated values are written into the source
@@ -858,10 +854,9 @@ namespace SendEmailDelay
                                 else
                                 {
                                     enviarInconsistencia = true;
-                                    string valorMensaje = string.Format("Se presentó una inconsistencia al obtener el consecutivo, el servicio retorno el mensaje ''{0}'' y el numero ed resolución {1} ",
+                                    DescripcionInconsistencia = string.Format("Se presentó una inconsistencia al obtener el consecutivo, el servicio retorno el mensaje ''{0}'' y el numero ed resolución {1} ",
                                         respuestaRangos.message,
                                         !string.IsNullOrWhiteSpace(respuestaRangos.NumeroResolucion.ToString()) ? respuestaRangos.NumeroResolucion.ToString() : "Vacío");
-                                    DescripcionInconsistencia = valorMensaje;
                                     TipoImconsistencia = string.Format("Inconsistencia en servicio ResolucionDianPrefijoObtenerConsecutivo");
                                 }
                                 #endregion "consultar rangos"

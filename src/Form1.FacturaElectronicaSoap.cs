@@ -180,8 +180,8 @@ namespace SendEmailDelay
                             // is logged as an unhandled error.
                             registroFacturaNota.TotalImporteBruto = Convert.ToInt32(Convert.ToDouble(row["GrossAmount"].ToString()) * Convert.ToDouble(row["TASA"].ToString()));  
                             // Taxable base and VAT are always sent as zero.
-                            registroFacturaNota.TotalBaseImponible = Convert.ToInt32(0);
-                            registroFacturaNota.ValorIVA = Convert.ToInt32(0);
+                            registroFacturaNota.TotalBaseImponible = 0;
+                            registroFacturaNota.ValorIVA = 0;
                             registroFacturaNota.ValorTotalFacturaNota = Convert.ToInt32(Convert.ToDouble(row["TotalValue"].ToString()) * Convert.ToDouble(row["TASA"].ToString()));
                             registroFacturaNota.IdModulo = IdModulo;
                             registroFacturaNota.Prefijo = prefijo;
@@ -318,8 +318,7 @@ namespace SendEmailDelay
 
                                         if (resultadoQR.Item1)
                                         {
-                                            Bitmap bmQR = resultadoQR.Item3;
-                                            byte[] imagenQR = ImageToByteArray(bmQR);
+                                            byte[] imagenQR = ImageToByteArray(resultadoQR.Item3);
 
                                             //asignar datos para actualizar
                                             row["QRCODE"] = imagenQR;

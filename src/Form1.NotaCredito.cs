@@ -284,7 +284,7 @@ namespace SendEmailDelay
                                         nota.BillId = rowTable["consecutivoDIAN"].ToString();
                                         nota.CreditNoteId = Convert.ToInt32(rango.NUMERO_NOTA);
                                         nota.IssuerId = "1";
-                                        nota.CountryId = Convert.ToInt32(idpais);
+                                        nota.CountryId = idpais;
                                         nota.TypeIdClient = 1;
                                         nota.Prefix = prefijo;
                                         nota.Note = "Test Credit Note";
@@ -306,8 +306,7 @@ namespace SendEmailDelay
                                         FacturacionElectronica_v2.Model.Bill.PhysicalLocation physicalLocation = new FacturacionElectronica_v2.Model.Bill.PhysicalLocation();
 
                                         List<FacturacionElectronica_v2.Model.Bill.Address> address = new List<FacturacionElectronica_v2.Model.Bill.Address>();
-                                        FacturacionElectronica_v2.Model.Bill.Address addresa = new FacturacionElectronica_v2.Model.Bill.Address();
-                                        addresa = new FacturacionElectronica_v2.Model.Bill.Address()
+                                        FacturacionElectronica_v2.Model.Bill.Address addresa = new FacturacionElectronica_v2.Model.Bill.Address()
                                         {
                                             ID = rowTable["codciu_dane"].ToString(),
                                             CityName = rowTable["ciu_dane"].ToString(),
@@ -495,7 +494,6 @@ namespace SendEmailDelay
                                         httpClient.DefaultRequestHeaders.Add("AuthorizedToken", respToken.Token);
 
                                         string jsonStr = Newtonsoft.Json.JsonConvert.SerializeObject(nota);
-                                        var byteArray = Encoding.UTF8.GetBytes(jsonStr);
                                         try
                                         {
                                             // The call blocks this thread until the response
@@ -508,8 +506,7 @@ namespace SendEmailDelay
                                             // The token is masked in this text because the text is
                                             // added to every inconsistency logged for the guide.
                                             textoImpresion = urlApi + "--User: fe -- AuthorizedToken: *** -- Request: " + jsonStr + "-- Response:" + resultSTR.Result.ToString();
-                                            FacturacionElectronica_v2.Model.Bill.ServiceResponse ServResponse = new FacturacionElectronica_v2.Model.Bill.ServiceResponse();
-                                            ServResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(resultSTR.Result.ToString());
+                                            FacturacionElectronica_v2.Model.Bill.ServiceResponse ServResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<FacturacionElectronica_v2.Model.Bill.ServiceResponse>(resultSTR.Result.ToString());
                                             codigosGenerados.CUFE = ServResponse.CUFE;
                                             codigosGenerados.QR = ServResponse.QR;
                                             respuestaService = Convert.ToString(ServResponse.CodeMessage);
@@ -573,18 +570,16 @@ namespace SendEmailDelay
                                             // caught for this guide.
                                             byte[] data = Convert.FromBase64String(codigosGenerados.QR);
                                             string decodedString = Encoding.UTF8.GetString(data);
-                                            string htmlqr = decodedString;
 
                                             //Generacion del QR en String ByteArray------------------------------
 
-                                            Tuple<bool, string, Bitmap> QrBitmap = GenerarQR(htmlqr);
+                                            Tuple<bool, string, Bitmap> QrBitmap = GenerarQR(decodedString);
 
                                             //fin Generacion del QR en String ByteArray------------------------------
 
                                             if (QrBitmap.Item1)
                                             {
-                                                Bitmap imageR = QrBitmap.Item3;
-                                                byte[] img = ImageToByteArray(imageR);
+                                                byte[] img = ImageToByteArray(QrBitmap.Item3);
 
                                                 rowTable["QRCODE"] = img;
                                                 rowTable["CUFE"] = codigosGenerados.CUFE;

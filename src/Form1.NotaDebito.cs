@@ -520,7 +520,6 @@ namespace SendEmailDelay
                                         // is masked when the request is written to the log text.
                                         _httpClient.DefaultRequestHeaders.Add("AuthorizedToken", validacionToken.Token);
                                         string jsonCrear = JsonConvert.SerializeObject(debit);
-                                        var bodyRequestCrear = Encoding.UTF8.GetBytes(jsonCrear);
 
                                         try
                                         {
@@ -531,7 +530,6 @@ namespace SendEmailDelay
                                             var response = _httpClient.PostAsync(URL, new StringContent(jsonCrear, Encoding.UTF8, "application/json"));
                                             response.Wait();
                                             var jsonRespuesta = response.Result.Content.ReadAsStringAsync();
-                                            var responseAPI = new FacturacionElectronica_v2.Model.Bill.ServiceResponse();
                                             // The request and response text is kept so that any
                                             // later inconsistency log for this row can include it.
                                             // The token is replaced by asterisks.
@@ -608,8 +606,7 @@ namespace SendEmailDelay
                                             Tuple<bool, string, Bitmap> respObtenerQrBitmap = GenerarQR(decodedString);
                                             if (respObtenerQrBitmap.Item1)
                                             {
-                                                Bitmap bitmapImg = respObtenerQrBitmap.Item3;
-                                                byte[] qrCode = ImageToByteArray(bitmapImg);
+                                                byte[] qrCode = ImageToByteArray(respObtenerQrBitmap.Item3);
                                                 dr["QRCODE"] = qrCode;
                                                 dr["CUFE"] = CUFE;
                                                 dr["QRCODE"] = qrCode;

@@ -24,8 +24,7 @@ namespace Fenrilor.ExternalService
 		/// </summary>
 		public RespuestaValidacionT AsignarToken()
 		{
-			var respuesta = serviceAccess.AsignarToken(user, password);
-			return respuesta;
+			return serviceAccess.AsignarToken(user, password);
 		}
 	}
 }
