@@ -1,4 +1,5 @@
 using CrystalDecisions.CrystalReports.Engine;
+using FacturacionElectronica_v2;
 using FacturacionElectronica_v2.Model;
 using FacturacionElectronica_v2.Model.Bill;
 using Newtonsoft.Json;
@@ -386,7 +387,7 @@ namespace SendEmailDelay
                                             // the DANE city and department codes form the address.
                                             model.AccountingCustomerParty = new AccountingCustomerParty
                                             {
-                                                AdditionalAccountID = 2,
+                                                AdditionalAccountID = (int)EnumTipoOrganizacion.PEJURIDICA,
                                                 Party = new Party
                                                 {
                                                     PartyNames = new List<PartyName> {
@@ -653,7 +654,7 @@ namespace SendEmailDelay
                                         // inconsistency. Only codes below 300 continue to the
                                         // CUFE/QR checks. A non-numeric status makes
                                         // Convert.ToInt16 throw, which ends in the per-row catch.
-                                        if (Convert.ToInt16(statusCode) == 400)
+                                        if (Convert.ToInt16(statusCode) == (int)StatusCodeResponses.FacturaEnviadaConFechaVencida)
                                         {
                                             enviarInconsistencia = true;
                                             // The message returned by the API is used as the

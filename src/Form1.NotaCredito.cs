@@ -13,6 +13,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using System.Net.Http;
 using SendEmailDelay.ServiceAccess;
 using MessagingToolkit.QRCode.Codec;
+using FacturacionElectronica_v2;
 using System.Drawing.Imaging;
 
 namespace SendEmailDelay
@@ -146,12 +147,12 @@ namespace SendEmailDelay
                                 inconsistencia = true;
                                 msgInconsistencia = string.Format("Revice la guia porque el email del cliente {0} no es valido", rowTable["AdquirerEmail"].ToString());
                                 tipoInconsistencia = "Inconsistencia de datos";
-                                paso1 = 1;
+                                paso1 = (int)Pasos.Email;
                             }
 
                             if (!inconsistencia)
                             {
-                                paso1 = 2;
+                                paso1 = (int)Pasos.Token;
                                 // A new token is requested for every guide, and the same token is
                                 // sent in the AuthorizedToken header of the API call.
                                 RespuestaValidacionT respToken = AsignarToken();
@@ -219,7 +220,7 @@ namespace SendEmailDelay
                                 // the call throws, the catch logs where processing stopped.
                                 msgInconsistencia = "Error en ResolucionDianPrefijoObtenerConsecutivo";
                                 tipoInconsistencia = "Error al consumir ws";
-                                paso1 = 3;
+                                paso1 = (int)Pasos.WSConsecutivo;
                                 // When reprocessing past step 3, the saved ConsecutivoDIAN is
                                 // reused. This keeps a second note number from being taken for the
                                 // same guide.
@@ -236,11 +237,11 @@ namespace SendEmailDelay
                                         // Range type 1 is requested for debit notes and 2 for
                                         // credit notes. Only the first element of the result is
                                         // used, and an empty array throws.
-                                        listarango = rangos.ObtenerRangoNotasContables(idpais, idfilial, 1, 1); 
+                                        listarango = rangos.ObtenerRangoNotasContables(idpais, idfilial, (int)EnumNotaFactura.ND, 1); 
                                     }
                                     else
                                     {
-                                        listarango = rangos.ObtenerRangoNotasContables(idpais, idfilial, 2, 1);
+                                        listarango = rangos.ObtenerRangoNotasContables(idpais, idfilial, (int)EnumNotaFactura.NC, 1);
                                     }
                                     rango = listarango[0];
                                 }
@@ -256,7 +257,7 @@ namespace SendEmailDelay
 
                                     msgInconsistencia = "Error Seteando datos";
                                     tipoInconsistencia = "Error al setear valores";
-                                    paso1 = 5;
+                                    paso1 = (int)Pasos.Crear;
 
                                     var resolucion = new generacioncodigosfe.Resoluciones();
 
@@ -264,7 +265,7 @@ namespace SendEmailDelay
 
                                     msgInconsistencia = "Error en DownloadRequest";
                                     tipoInconsistencia = "Error al consumir ws";
-                                    paso1 = 6;
+                                    paso1 = (int)Pasos.API;
 
                                     // When reprocessing past step 6, the CUFE and QR saved in the
                                     // reprocess row are reused and the tax API is not called
@@ -297,7 +298,7 @@ namespace SendEmailDelay
 
                                         //Aculumados
                                         FacturacionElectronica_v2.Model.Bill.AccountingCustomerParty accountingCustomerParty = new FacturacionElectronica_v2.Model.Bill.AccountingCustomerParty();
-                                        accountingCustomerParty.AdditionalAccountID = 2;
+                                        accountingCustomerParty.AdditionalAccountID = (int)EnumTipoOrganizacion.PEJURIDICA;
 
                                         FacturacionElectronica_v2.Model.Bill.Party party = new FacturacionElectronica_v2.Model.Bill.Party();
                                         FacturacionElectronica_v2.Model.Bill.PartyName partyName = new FacturacionElectronica_v2.Model.Bill.PartyName() { Name = rowTable["AcquirerName"].ToString() + " " + rowTable["AcquirerSurName"].ToString() };
@@ -526,7 +527,7 @@ namespace SendEmailDelay
                                     // fechaLimiteExcedida. Any other code of 300 or more is a
                                     // general API inconsistency, and anything lower is success. A
                                     // CodeMessage that cannot be read as a number throws.
-                                    if (Convert.ToInt16(respuestaService) == 400)
+                                    if (Convert.ToInt16(respuestaService) == (int)StatusCodeResponses.FacturaEnviadaConFechaVencida)
                                     {
                                         inconsistencia = true;
                                         // The API message is used as the format template, where
@@ -562,7 +563,7 @@ namespace SendEmailDelay
                                             // Up to 4 attempts are allowed for the database update
                                             // below.
                                             int intentossql = 4;
-                                            paso1 = 7;
+                                            paso1 = (int)Pasos.QR;
 
                                             // The QR value comes as Base64 of UTF-8 text, and that
                                             // decoded text is what gets encoded into the QR image.
@@ -592,7 +593,7 @@ namespace SendEmailDelay
                                                 rowTable["CONSECUTIVODIAN"] = rowTable["CONSECUTIVODIAN"] + " " + TipoFacturaNota + " No.:" + rango.NUMERO_NOTA;
                                                 msgInconsistencia = "Error en CrearPDF, se genero QR y CUFE pero o se pudo genera rel PDF";
                                                 tipoInconsistencia = "Error al crear PDF";
-                                                paso1 = 8;
+                                                paso1 = (int)Pasos.Pdf;
 
                                                 // Clone copies only the schema. ImportRow then adds
                                                 // this single row so that CrearPDF receives a table
@@ -607,7 +608,7 @@ namespace SendEmailDelay
                                                 if (decisionPDF.Item1)
                                                 {
                                                     //Registro fisico del PDF
-                                                    paso1 = 9;
+                                                    paso1 = (int)Pasos.ActualizarPdf;
 
                                                     //Datos para UPDATEGUIAPENDIENTEFACTURAELECTRONICA
                                                     msgInconsistencia = "Error al setear datos para ActualizarFacturaElectronicaRegistradaPdf";
@@ -620,7 +621,7 @@ namespace SendEmailDelay
                                                     {
                                                         msgInconsistencia = "Error en UPDATEGUIAPENDIENTEFACTURAELECTRONICA, el servicio genero el QR y CUFE pero no se actualizo la guia en la BD"; //NUMERO_NOTA CUFE QR PDFINFO
                                                         tipoInconsistencia = "Error en UPDATEGUIAPENDIENTEFACTURAELECTRONICA";
-                                                        paso1 = 10;
+                                                        paso1 = (int)Pasos.Update;
                                                         // The PDF data returned by CrearPDF is saved
                                                         // together with the note number, CUFE, QR text and
                                                         // image.

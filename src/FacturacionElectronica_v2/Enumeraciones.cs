@@ -2,8 +2,7 @@ namespace FacturacionElectronica_v2
 {
     /// <summary>
     /// Tipo de nota contable. The names double as the TipoFacturaNota text ("ND", "NC"), and the
-    /// values are the note type passed to Rangos.ObtenerRangoNotasContables (Form1.NotaCredito.cs
-    /// writes them as the literals 1 and 2).
+    /// values are the note type passed to Rangos.ObtenerRangoNotasContables.
     /// </summary>
     public enum EnumNotaFactura
     {
@@ -13,8 +12,7 @@ namespace FacturacionElectronica_v2
 
     /// <summary>
     /// Steps of the note process, stored as "paso" in the inconsistency log and read back to
-    /// decide which steps a reprocess skips. The values must stay equal to the literals
-    /// Form1.NotaCredito.cs assigns to paso1 for the same steps. There is no step 4.
+    /// decide which steps a reprocess skips, so the values must not change. There is no step 4.
     /// </summary>
     public enum Pasos
     {
