@@ -79,7 +79,7 @@ namespace SendEmailDelay
         /// <param name="noProcesar">Indica si es el resultado del servicio queda almcecenado y no se vuelve a procesar</param>
         /// <param name="CODOFI">Codigo de la factura electronica</param>
         /// <param name="CONGUI">Guia del envío</param>
-        /// <param name="paso">paso del proceso de facturacion electrónica, 0 modificada, 1 creación y envío plataforma dian, 2 preparar info para crear el PDF, 3 Finalizado, 4 reproceso DIAN, -1 Error</param>
+        /// <param name="paso">paso alcanzado del proceso de facturacion electrónica; el reproceso lo lee para saltar los pasos ya cumplidos (0 en los registros informativos)</param>
         /// <param name="RESOLUCION">Número de la resolución</param>
         /// <param name="CONSECUTIVODIAN">Consecutivo de la factura dian</param>
         /// <param name="PREFIJOPUNTO">Prefijo de la factura</param>

@@ -933,9 +933,9 @@ namespace SendEmailDelay
             finally
             {
                 //cerrar conexiones de los servicios
-                CerrarCliente(servicioGeneracionCodigos);
                 // The service clients are closed whether the run ended normally or through an
                 // exception; a faulted one is aborted, since Close would throw.
+                CerrarCliente(servicioGeneracionCodigos);
                 CerrarCliente(servicioRangos);
                 CerrarCliente(servicioRepresentacion);
                 //limpiar memoria las variables
